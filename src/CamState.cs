@@ -1,0 +1,10 @@
+/// <summary>
+/// Camera modes the scene switches between.
+/// </summary>
+public enum CamState
+{
+    UsePC,
+    OnPC,
+    Base,
+    SelectCard
+}

@@ -1,0 +1,25 @@
+using Cysharp.Threading.Tasks;
+using System.Threading;
+using UnityEngine;
+
+public static class DialogableNPCUtills
+{
+    /// <summary>
+    /// Does nothing when the object has no IDialogable component.
+    /// </summary>
+    public static async UniTask TryDialogueWithNPC(this MonoBehaviour obj, string dialogueIndex, CancellationTokenSource cts)
+    {
+        if (obj.TryGetComponent(out IDialogable result))
+        {
+            await result.Talk(dialogueIndex, cts);
+        }
+    }
+
+    public static async UniTask TryDialogueWithNPC(this GameObject obj, string dialogueIndex, CancellationTokenSource cts)
+    {
+        if (obj.TryGetComponent(out IDialogable result))
+        {
+            await result.Talk(dialogueIndex, cts);
+        }
+    }
+}

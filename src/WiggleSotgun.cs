@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class WiggleSotgun : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}
