@@ -1,5 +1,4 @@
 using CardGame.Core;
-using CardGame.Animations;
 using System;
 using System.Threading;
 using Unity.VisualScripting;
@@ -42,13 +41,13 @@ namespace CardGame.States
         async Cysharp.Threading.Tasks.UniTaskVoid StartUse()
         {
             await DialogableNPCUtills.TryDialogueWithNPC(_data.P2.Animator, $"OnChooseKill{_enterCount}", _cts);
-            // 0 or 1 with even odds: 0 loads a blank, 1 a live bullet.
+            // 0 or 1 with even odds: 0 puts the live shell on the left, 1 on the right.
             int num = UnityEngine.Random.Range(0, 2);
             // Flags combine, so both players, one or neither may die.
-            DeathType deathType = (_data.DeffencePlayerCanDie ? DeathType.DeffencePlayer : DeathType.None) |
-                                  (_data.CurrentPlayerCanDie ? DeathType.CurrentPlayer : DeathType.None);
+            DeathType deathType = (_data.DeffencePlayerCanDie ? DeathType.EnemyCanDie : DeathType.None) |
+                                  (_data.CurrentPlayerCanDie ? DeathType.SelfCanDie : DeathType.None);
 
-            (PlayerType playerType, bool isPlayerDie, UniTask waitTask) res = await _pl.Animator.DoShotWithSelectTarget(num == 0 ? BulletType.Blank : BulletType.Bullet, deathType);
+            (PlayerType playerType, bool isPlayerDie, UniTask waitTask) res = await _pl.Animator.DoShotWithSelectTarget(num == 0 ? BulletType.Left : BulletType.Right, deathType);
 
             // A defender's death wins the target damage points for the current player; the current
             // player's own death loses them.

@@ -1,4 +1,3 @@
-using CardGame.Animations;
 using CardGame.Cards;
 using CardGame.Cards.World;
 using CardGame.Core;

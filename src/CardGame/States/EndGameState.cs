@@ -3,7 +3,6 @@ using Cysharp.Threading.Tasks;
 using CardGame.Cards;
 using CardGame.Cards.World;
 using CardGame.Core;
-using CardGame.Animations;
 using DG.Tweening;
 using Zenject;
 using Object = UnityEngine.Object;

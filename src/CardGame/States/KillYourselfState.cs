@@ -1,5 +1,4 @@
 using CardGame.Core;
-using CardGame.Animations;
 using System.Threading;
 using Zenject;
 using Cysharp.Threading.Tasks;
@@ -47,7 +46,7 @@ namespace CardGame.States
             UnityEngine.Debug.Log(_data.DeffencePlayerCanDie);
             int num = UnityEngine.Random.Range(0, 2);
 
-            (bool, UniTask) result = await _pl.Animator.DoShotInSelf(num == 0 ? BulletType.Blank : BulletType.Bullet, _data.DeffencePlayerCanDie);
+            (bool, UniTask) result = await _pl.Animator.DoShotInSelf(num == 0 ? BulletType.Left : BulletType.Right, _data.DeffencePlayerCanDie);
             int targetValue = _getTargetDamage.GetTargetDamage();
             if (result.Item1)
             {

@@ -1,4 +1,3 @@
-using CardGame.Animations;
 using CardGame.Core;
 using DG.Tweening;
 using UnityEngine;
