@@ -161,6 +161,7 @@ namespace CardGame.States
         private void SpawnCard(Player player, Sequence seq, int spawnPos)
         {
             CardView cardView = _visualizer.CreateCard(player, spawnPos,null, player.CardSpawn.position, player.CardSpawn.rotation);
+            cardView.SubscribeOnCard();
             // The card rises distanceForYOnSpawn along the spawn point's local Y axis and is
             // parented to the hand only when the move ends.
             seq.Append(cardView.transform.DOMove(player.CardSpawn.position + player.CardSpawn.TransformDirection(new Vector3(0,_config.distanceForYOnSpawn,0)), _config.durationForSpawn))

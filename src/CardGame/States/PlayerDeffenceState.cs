@@ -107,7 +107,7 @@ namespace CardGame.States
             // covers the earliest one.
             for (int i = 0; i < nonBlockAndNonUsedCards.Count; i++)
             {
-                if (_beatService.CanBeat(nonBlockAndNonUsedCards[i], passCard))
+                if (_beatService.CanBeat(passCard, nonBlockAndNonUsedCards[i]))
                 {
                     beatenIndex = i;
                     break;
