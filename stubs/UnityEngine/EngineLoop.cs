@@ -3,9 +3,11 @@
 // waits, destroys objects at the end of the frame and loads scenes. One thread, no real clock.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 
@@ -45,6 +47,34 @@ namespace UnityEngine
         internal Coroutine waitFor;
     }
 
+    /// <summary>
+    /// Brings awaited work that finished on another thread back to the main thread, in the frame loop,
+    /// as the engine's synchronization context does.
+    /// </summary>
+    internal sealed class MainThreadContext : SynchronizationContext
+    {
+        private readonly ConcurrentQueue<(SendOrPostCallback callback, object state)> _posted = new ConcurrentQueue<(SendOrPostCallback, object)>();
+
+        public override void Post(SendOrPostCallback d, object state) => _posted.Enqueue((d, state));
+
+        public void Run()
+        {
+            while (_posted.TryDequeue(out var work))
+            {
+                try
+                {
+                    work.callback(work.state);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
+        public void Clear() => _posted.Clear();
+    }
+
     public static class Time
     {
         public static float deltaTime => EngineLoop.FrameTime * timeScale;
@@ -73,6 +103,7 @@ namespace UnityEngine
         private static bool inEndOfFrame;
         private static int suspended;
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly MainThreadContext mainThread = new MainThreadContext();
 
         public static string ActiveSceneName => activeScene?.name;
 
@@ -84,6 +115,7 @@ namespace UnityEngine
         /// <summary>Runs one frame.</summary>
         public static void Step()
         {
+            SynchronizationContext.SetSynchronizationContext(mainThread);
             frameCount++;
             time += Time.deltaTime;
             if (pendingScene != null)
@@ -113,6 +145,7 @@ namespace UnityEngine
             }
 
             ResumeCoroutines(false);
+            mainThread.Run();
             RunTimers();
             PlayerLoopHelper.Run(PlayerLoopTiming.Update);
             DOTween.Tick(Time.deltaTime);
@@ -150,6 +183,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             coroutines.Clear();
             timers.Clear();
+            mainThread.Clear();
             PlayerLoopHelper.Clear();
             DOTween.Clear();
             UnityEngine.InputSystem.InputAction.all.Clear();
