@@ -68,20 +68,20 @@ namespace CardGame.States
             switch (tableCards[index].CardEffect.effectType)
             {
                 case CardEffectType.KillYourSelf:
-                    fsm.SetState<KillYourselfState>();
                     _data.table.UseCard(index);
+                    fsm.SetState<KillYourselfState>();
                     return;
                 case CardEffectType.ChooseWhoNeedDead:
-                    fsm.SetState<ChooseWhoNeedDeadState>();
                     _data.table.UseCard(index);
+                    fsm.SetState<ChooseWhoNeedDeadState>();
                     return;
                 case CardEffectType.AddItem:
-                    fsm.SetState<AddItemState>();
                     _data.table.UseCard(index);
+                    fsm.SetState<AddItemState>();
                     return;
                 case CardEffectType.SkipYourTurn:
-                    fsm.SetState<SkipYourTurnState>();
                     _data.table.UseCard(index);
+                    fsm.SetState<SkipYourTurnState>();
                     return;
             }
         }
