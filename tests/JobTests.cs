@@ -1,0 +1,240 @@
+using System.Collections.Generic;
+using System.Linq;
+using CardGame.Core;
+using CardGame.States;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>One test a job, driven through the host's scenes as a person plays.</summary>
+    public class JobTests
+    {
+        [Fact]
+        public void Start_SetsTheSceneGoing()
+        {
+            var play = new Play();
+            var camera = G.GetServise<CamController>();
+
+            Assert.True(Object.FindAnyObjectByType<ElevatorAnimController>().isInTransition);
+            play.Press("w");
+            Assert.Equal(CamState.SelectCard, camera.Pos);
+            Assert.Empty(play.Errors);
+        }
+
+        [Fact]
+        public void Elevator_VisitsEachFloorAndTheLastLoadsTheWinScene()
+        {
+            var play = new Play(() => Assets.Floors = new Floor[] { Assets.DialogueFloor, Assets.EndFloor });
+            var visited = new List<Floor>();
+            var exited = new List<Floor>();
+            var cycle = G.GetServise<ElevatorCycle>();
+            cycle.OnVisitFloor += visited.Add;
+            cycle.OnExitFloor += exited.Add;
+            var table = GameHost.Find("EnemyTable").GetComponent<Animator>();
+
+            play.Until(() => visited.Count == 1);
+            Assert.False(table.GetBool("IsClosed"));
+            play.Until(() => exited.Count == 1);
+            Assert.True(table.GetBool("IsClosed"));
+            play.Until(() => play.Scene == "WinScene");
+
+            Assert.Equal(new Floor[] { Assets.DialogueFloor, Assets.EndFloor }, visited);
+            Assert.Equal(new Floor[] { Assets.DialogueFloor }, exited);
+        }
+
+        [Fact]
+        public void TutorialFloor_SpawnsTheEnemyThatGreetsAndStartsTheMatch()
+        {
+            var play = new Play();
+
+            play.Until(() => play.Started);
+
+            Assert.Equal("TutorialEnemy(Clone)", play.P2.Animator.name);
+            Assert.Equal(new[] { "Привет. Садись за стол.", "Сыграем в дурака. Ставка - жизнь." }, play.Lines);
+            Assert.Equal((3, 2), (play.Data.GoalPoints, play.Data.CurrentPoints));
+        }
+
+        [Fact]
+        public void Match_DealsAttacksDefendsClearsAndPassesTheTurn()
+        {
+            var play = new Play();
+            play.Until(() => play.CanAttack);
+            var closers = Closers();
+            var trump = play.Data.Trump;
+            var card = play.P1.Cards[0];
+
+            Assert.Equal(new[] { DoorCloserAnimations.CloserState.Close, DoorCloserAnimations.CloserState.Close, DoorCloserAnimations.CloserState.Open,
+                DoorCloserAnimations.CloserState.Inactive, DoorCloserAnimations.CloserState.Inactive, DoorCloserAnimations.CloserState.Inactive }, closers);
+            Assert.Equal($"Suits_{(int)trump.Suit}", Play.Find<UnityEngine.UI.Image>("Monitor1/Image").sprite.name);
+            Assert.Equal((6, 6, 23), (play.P1.CardCount, play.P2.CardCount, play.Data.cards.Count));
+
+            play.ClickCard(0);
+            Assert.Equal(card, play.Data.table.Cards[0]);
+            play.Press("enter");
+            play.Until(() => play.CanAddCards);
+            var block = play.Data.table.cardTableDatas[0].blockCard;
+            if (block != null)
+                Assert.True(G.GetServise<ICheckCardBeatService>().CanBeat(block, card));
+            play.Press("enter");
+            play.Until(() => play.State is PlayerWalkState && play.Data.CurrentPlayer == play.P2);
+
+            Assert.Equal(0, play.Data.table.CardCount);
+            Assert.Equal((6, 6), (play.P1.CardCount, play.P2.CardCount));
+        }
+
+        [Fact]
+        public void Effects_TheAttackerShootsTheChosenTargetAndThePointsMove()
+        {
+            var play = new Play(() => Assets.Effects = new[] { Assets.Effects[1] });
+            play.Until(() => play.CanAttack);
+
+            play.ClickCard(play.Unbeatable(play.P1, play.P2));
+            play.Press("enter");
+            play.Until(() => play.CanAddCards);
+            play.Press("enter");
+            play.Until(() => GameHost.Find("TargetChoose") != null);
+            play.Button("ShootEnemy");
+            play.Until(() => GameHost.Find("BulletChoose") != null);
+            play.Button(play.P1.Animator.BadBullet == BulletType.Left ? "LeftShell" : "RightShell");
+            play.Until(() => play.State is EndGameState);
+
+            Assert.Equal(3, play.Data.CurrentPoints);
+            Assert.Equal(3, Closers().Count(x => x == DoorCloserAnimations.CloserState.Close));
+        }
+
+        [Fact]
+        public void Items_TheLighterBurnsAHandCardAndTheDispenserRefillsTheHand()
+        {
+            var play = new Play();
+            play.Until(() => play.Started);
+            play.Order(Assets.Lighter);
+            play.Until(() => play.CanAttack);
+            var burnt = play.P1.Cards[2];
+            int deck = play.Data.cards.Count;
+
+            play.Click("TestItem");
+            play.Until(() => play.State is DestroyCard);
+            play.Wait(1);
+            play.ClickCard(burnt);
+            play.Until(() => play.CanAttack);
+
+            Assert.DoesNotContain(burnt, play.P1.Cards);
+            Assert.Equal(6, play.P1.CardCount);
+            Assert.Equal(deck - 2, play.Data.cards.Count);
+            Assert.Null(play.P1.TabledItem[0]);
+        }
+
+        [Fact]
+        public void EnemyAI_CoversThePlayersCardAndAttacksWithItsLowest()
+        {
+            var play = new Play();
+            play.Until(() => play.CanAttack);
+            var beat = G.GetServise<ICheckCardBeatService>();
+            var attack = play.P1.Cards[0];
+            bool canCover = play.P2.Cards.Any(x => beat.CanBeat(x, attack));
+
+            play.ClickCard(0);
+            play.Press("enter");
+            play.Until(() => play.CanAddCards);
+            Assert.Equal(canCover, play.Data.table.cardTableDatas[0].blockCard != null);
+            play.Press("enter");
+            play.Until(() => play.State is PlayerWalkState && play.Data.CurrentPlayer == play.P2);
+            var hand = play.P2.Cards.Where(x => x != null).ToList();
+            var trump = play.Data.Trump.Suit;
+            var lowest = hand.OrderBy(x => x.Suit == trump).ThenBy(x => x.Value).First();
+            play.Until(() => play.Data.table.CardCount > 0);
+
+            Assert.Equal(lowest, play.Data.table.Cards[0]);
+        }
+
+        [Fact]
+        public void Trader_RecordsAndAppliesTheClickedUpgrade()
+        {
+            var play = new Play(() => Assets.Floors = new Floor[] { Assets.TraderFloor, Assets.EndFloor });
+            play.Until(() => GameHost.Find("UpgradeTarget")?.transform.childCount == 3);
+            play.Wait(2);
+            string name = Play.Text("UpgradeTarget/1/Name");
+            var upgrades = G.GetServise<GameUpgradesData>();
+
+            play.Click("UpgradeTarget/1");
+            play.Until(() => play.Scene == "WinScene");
+
+            Assert.Equal(name, Assert.Single(upgrades.Upgrades).Value.Item1.BaseUpgradeParams.name);
+        }
+
+        [Fact]
+        public void Dialogue_IsTypedAndEachLineWaitsForTheSkipKey()
+        {
+            var play = new Play { SkipDialogues = false };
+            play.Until(() => play.Dialogue?.Length > 3);
+            string typing = play.Dialogue;
+            play.Wait(3);
+
+            Assert.StartsWith(typing, "Привет. Садись за стол.");
+            Assert.NotEqual("Привет. Садись за стол.", typing);
+            Assert.Equal("Привет. Садись за стол.", play.Dialogue);
+            play.Press("space");
+            play.Wait(2);
+            Assert.Equal("Сыграем в дурака. Ставка - жизнь.", play.Dialogue);
+            play.Press("space");
+            play.Wait(0.5f);
+            Assert.Null(play.Dialogue);
+        }
+
+        [Fact]
+        public void Camera_MovesWithTheKeysWhileUnlockedAndHoverShowsTheInfo()
+        {
+            var play = new Play();
+            var camera = G.GetServise<CamController>();
+            var positions = new List<CamState>();
+            foreach (var key in new[] { "w", "s", "a", "d" })
+            {
+                play.Press(key);
+                positions.Add(camera.Pos);
+            }
+            play.Until(() => play.State is StartGameState);
+            play.Press("w");
+            play.Point("Poster");
+            play.Wait(0.5f);
+
+            Assert.Equal(new[] { CamState.SelectCard, CamState.Base, CamState.OnPC, CamState.Base }, positions);
+            Assert.Equal(CamState.Base, camera.Pos);
+            Assert.Equal("Правила", Play.Text("InfoPanel/Name"));
+            Assert.Equal(1, Play.Find<TMPro.TMP_Text>("InfoPanel/Name").alpha);
+        }
+
+        [Fact]
+        public void LoseScene_TauntsAndEnterGoesToTheMenuWhoseButtonStartsTheGame()
+        {
+            var play = new Play(scene: "LoseScene");
+            play.Until(() => Play.Find<TMPro.TMP_Text>("Canvas/Skip").alpha == 1);
+
+            Assert.Contains(Play.Text("Canvas/Taunt"), new[] { "СДАЙСЯ", "НЕУДАЧА", "УЗНАЁШЬ МЕСТО?", "ОТДОХНИ", "ЛИФТ БЕСКОНЕЧЕН?", "ЭТО РАЙ",
+                "МОЖЕШЬ ЛИ ТЫ ШЕВЕЛИТЬСЯ?", "КОНТРОЛИРУЕШЬ ЛИ ТЫ СЕБЯ?", "ВЕЧНОСТЬ ПАХНЕТ НЕФТЬЮ" });
+            play.Press("enter");
+            play.Wait(0.1f);
+            Assert.Equal("MainMenu", play.Scene);
+            play.Button("Canvas/Play");
+            play.Wait(0.1f);
+            Assert.Equal(Scenes.Game, play.Scene);
+        }
+
+        [Fact]
+        public void ShotReaction_FlashesTheExposureAndSettles()
+        {
+            var play = new Play();
+            var colour = (UnityEngine.Rendering.Universal.ColorAdjustments)Object.FindAnyObjectByType<UnityEngine.Rendering.Volume>().sharedProfile.components[0];
+
+            EventBus.Instance.StartAction("Shoot");
+            play.Wait(0.1f);
+            Assert.True(colour.postExposure.value > 7);
+            play.Wait(3.5f);
+            Assert.Equal(0f, colour.postExposure.value);
+        }
+
+        private static DoorCloserAnimations.CloserState[] Closers() =>
+            Enumerable.Range(0, 6).Select(i => GameHost.Find($"DoorCloser{i}").GetComponent<DoorCloserAnimations>().closerState).ToArray();
+    }
+}
