@@ -69,7 +69,7 @@ namespace Tests
             while (!condition())
             {
                 if (Time.time > end)
-                    throw new TimeoutException($"Not reached in {timeout} s; state {State?.GetType().Name}; errors: {string.Join(" | ", Errors)}");
+                    throw new TimeoutException($"Not reached in {timeout} s; state {State?.GetType().Name}; last: {string.Join(" | ", Log.Skip(Log.Count - 8))}");
                 Step();
             }
         }

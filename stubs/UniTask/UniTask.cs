@@ -219,6 +219,30 @@ namespace Cysharp.Threading.Tasks
         public void Forget() { }
     }
 
+    internal static class ExternalAwait
+    {
+        /// <summary>
+        /// A continuation of an awaited Task (not a UniTask) comes back through the main thread's
+        /// context; the frame loop waits for it, so the frame it resumes in does not depend on the clock. One that
+        /// comes back after a Reset belongs to a world that is gone and is dropped.
+        /// </summary>
+        public static Action Track<TAwaiter>(Action continuation)
+        {
+            var declaring = typeof(TAwaiter).DeclaringType;
+            if (declaring == typeof(UniTask) || (declaring != null && declaring.IsGenericType && declaring.GetGenericTypeDefinition() == typeof(UniTask<>)))
+                return continuation;
+            int world = EngineLoop.world;
+            EngineLoop.externalWaits++;
+            return () =>
+            {
+                if (world != EngineLoop.world)
+                    return;
+                EngineLoop.externalWaits--;
+                continuation();
+            };
+        }
+    }
+
     /// <summary>Runs a suspended state machine from its boxed copy.</summary>
     internal sealed class StateMachineBox<TStateMachine> where TStateMachine : IAsyncStateMachine
     {
@@ -246,11 +270,11 @@ namespace Cysharp.Threading.Tasks
 
         public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine =>
-            awaiter.OnCompleted(MoveNext(ref stateMachine));
+            awaiter.OnCompleted(ExternalAwait.Track<TAwaiter>(MoveNext(ref stateMachine)));
 
         public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine =>
-            awaiter.UnsafeOnCompleted(MoveNext(ref stateMachine));
+            awaiter.UnsafeOnCompleted(ExternalAwait.Track<TAwaiter>(MoveNext(ref stateMachine)));
 
         private Action MoveNext<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
         {
@@ -284,11 +308,11 @@ namespace Cysharp.Threading.Tasks
 
         public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine =>
-            awaiter.OnCompleted(MoveNext(ref stateMachine));
+            awaiter.OnCompleted(ExternalAwait.Track<TAwaiter>(MoveNext(ref stateMachine)));
 
         public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine =>
-            awaiter.UnsafeOnCompleted(MoveNext(ref stateMachine));
+            awaiter.UnsafeOnCompleted(ExternalAwait.Track<TAwaiter>(MoveNext(ref stateMachine)));
 
         private Action MoveNext<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
         {
@@ -325,11 +349,11 @@ namespace Cysharp.Threading.Tasks
 
         public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine =>
-            awaiter.OnCompleted(MoveNext(ref stateMachine));
+            awaiter.OnCompleted(ExternalAwait.Track<TAwaiter>(MoveNext(ref stateMachine)));
 
         public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine =>
-            awaiter.UnsafeOnCompleted(MoveNext(ref stateMachine));
+            awaiter.UnsafeOnCompleted(ExternalAwait.Track<TAwaiter>(MoveNext(ref stateMachine)));
 
         private Action MoveNext<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
         {

@@ -57,6 +57,14 @@ namespace UnityEngine
 
         public override void Post(SendOrPostCallback d, object state) => _posted.Enqueue((d, state));
 
+        /// <summary>Waits, up to a bound, until awaited work on other threads has posted its continuation.</summary>
+        public void WaitFor(Func<bool> pending)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (pending() && _posted.IsEmpty && clock.Elapsed.TotalSeconds < 10)
+                Thread.Sleep(1);
+        }
+
         public void Run()
         {
             while (_posted.TryDequeue(out var work))
@@ -89,6 +97,8 @@ namespace UnityEngine
         public const float FrameTime = 1f / 60f;
 
         internal static int frameCount;
+        internal static int externalWaits;
+        internal static int world;
         internal static double time;
         internal static SceneData activeScene;
         internal static readonly SceneData dontDestroyScene = new SceneData("DontDestroyOnLoad");
@@ -145,6 +155,7 @@ namespace UnityEngine
             }
 
             ResumeCoroutines(false);
+            mainThread.WaitFor(() => externalWaits > 0);
             mainThread.Run();
             RunTimers();
             PlayerLoopHelper.Run(PlayerLoopTiming.Update);
@@ -184,6 +195,8 @@ namespace UnityEngine
             coroutines.Clear();
             timers.Clear();
             mainThread.Clear();
+            externalWaits = 0;
+            world++;
             PlayerLoopHelper.Clear();
             DOTween.Clear();
             UnityEngine.InputSystem.InputAction.all.Clear();
