@@ -67,7 +67,7 @@ namespace Tests
 
             Assert.Equal(new[] { DoorCloserAnimations.CloserState.Close, DoorCloserAnimations.CloserState.Close, DoorCloserAnimations.CloserState.Open,
                 DoorCloserAnimations.CloserState.Inactive, DoorCloserAnimations.CloserState.Inactive, DoorCloserAnimations.CloserState.Inactive }, closers);
-            Assert.Equal($"Suits_{(int)trump.Suit}", Play.Find<UnityEngine.UI.Image>("Monitor1/Image").sprite.name);
+            Assert.Equal(Play.SuitSprite(trump.Suit), Play.Find<UnityEngine.UI.Image>("Monitor1/Image").sprite.name);
             Assert.Equal((6, 6, 23), (play.P1.CardCount, play.P2.CardCount, play.Data.cards.Count));
 
             play.ClickCard(0);
@@ -85,9 +85,11 @@ namespace Tests
         }
 
         [Fact]
-        public void Effects_TheAttackerShootsTheChosenTargetAndThePointsMove()
+        public void Effects_TheAttackerShootsTheChosenTargetThePointsMoveAndAKillAtTheGoalEndsTheFloor()
         {
             var play = new Play(() => Assets.Effects = new[] { Assets.Effects[1] });
+            var visited = new List<Floor>();
+            G.GetServise<ElevatorCycle>().OnVisitFloor += visited.Add;
             play.Until(() => play.CanAttack);
 
             play.ClickCard(play.Unbeatable(play.P1, play.P2));
@@ -102,6 +104,7 @@ namespace Tests
 
             Assert.Equal(3, play.Data.CurrentPoints);
             Assert.Equal(3, Closers().Count(x => x == DoorCloserAnimations.CloserState.Close));
+            play.Until(() => visited.Contains(Assets.DialogueFloor));
         }
 
         [Fact]

@@ -104,6 +104,9 @@ namespace Tests
 
         public void ClickCard(ICard card) => ClickCard(Slot(P1, card));
 
+        /// <summary>The sheet's sprite that shows the suit.</summary>
+        public static string SuitSprite(SuitType suit) => "Suits_" + new[] { 0, 1, 3, 2 }[(int)suit];
+
         public static int Slot(Player player, ICard card) => player.Cards.ToList().IndexOf(card);
 
         public void Click(string path) => Assert(GameHost.Click(path), path);
@@ -121,11 +124,12 @@ namespace Tests
             return attacker.Cards.FirstOrDefault(a => a != null && !defender.Cards.Any(d => beat.CanBeat(d, a)));
         }
 
-        /// <summary>Skips every phase of the player until the enemy attacks.</summary>
+        /// <summary>Attacks with a card the enemy covers and adds nothing, so the enemy attacks next.</summary>
         public void PassTurn()
         {
             Until(() => CanAttack);
-            ClickCard(P1.Cards.ToList().FindIndex(x => x != null));
+            var beat = G.GetServise<ICheckCardBeatService>();
+            ClickCard(P1.Cards.FirstOrDefault(a => a != null && P2.Cards.Any(d => beat.CanBeat(d, a))) ?? P1.Cards.First(x => x != null));
             Press("enter");
             Until(() => CanAddCards || Data.CurrentPlayer == P2);
             if (CanAddCards)
