@@ -12,12 +12,9 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
+        OutQuad,
         Linear,
         InSine,
-        OutSine,
-        InQuad,
-        OutQuad,
         InCubic,
         OutCubic
     }
@@ -52,8 +49,6 @@ namespace DG.Tweening
             {
                 case Ease.Linear: return k;
                 case Ease.InSine: return 1 - MathF.Cos(k * MathF.PI / 2);
-                case Ease.OutSine: return MathF.Sin(k * MathF.PI / 2);
-                case Ease.InQuad: return k * k;
                 case Ease.InCubic: return k * k * k;
                 case Ease.OutCubic: return 1 - (1 - k) * (1 - k) * (1 - k);
                 default: return k * (2 - k);

@@ -8,15 +8,12 @@ namespace UnityEngine.InputSystem
     public enum InputActionType
     {
         Value,
-        Button,
-        PassThrough
+        Button
     }
 
     public enum InputActionPhase
     {
-        Disabled,
         Waiting,
-        Started,
         Performed,
         Canceled
     }
@@ -28,17 +25,15 @@ namespace UnityEngine.InputSystem
         private readonly string _binding;
         private readonly InputActionAsset _asset;
 
-        public string name { get; }
         public bool enabled { get; private set; }
 
         public event Action<CallbackContext> performed;
         public event Action<CallbackContext> canceled;
 
-        internal InputAction(InputActionAsset asset, string name, string binding)
+        internal InputAction(InputActionAsset asset, string binding)
         {
             _asset = asset;
             _binding = binding;
-            this.name = name;
             all.Add(this);
         }
 
@@ -77,17 +72,14 @@ namespace UnityEngine.InputSystem
         private readonly InputActionAsset _asset;
         private readonly List<InputAction> _actions = new List<InputAction>();
 
-        public string name { get; }
-
-        internal InputActionMap(InputActionAsset asset, string name)
+        internal InputActionMap(InputActionAsset asset)
         {
             _asset = asset;
-            this.name = name;
         }
 
         public InputAction AddAction(string name, InputActionType type = default, string binding = null)
         {
-            var action = new InputAction(_asset, name, binding);
+            var action = new InputAction(_asset, binding);
             _actions.Add(action);
             return action;
         }
@@ -98,7 +90,7 @@ namespace UnityEngine.InputSystem
 
     public class InputActionAsset : ScriptableObject
     {
-        public InputActionMap AddActionMap(string name) => new InputActionMap(this, name);
+        public InputActionMap AddActionMap(string name) => new InputActionMap(this);
     }
 
     public class Vector2Control

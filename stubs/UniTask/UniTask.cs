@@ -112,8 +112,6 @@ namespace Cysharp.Threading.Tasks
 
         internal UniTask(Promise promise) { this.promise = promise; }
 
-        public static UniTask CompletedTask => default;
-
         public Awaiter GetAwaiter() => new Awaiter(promise);
 
         public void Forget() => promise?.Forget();
@@ -246,9 +244,24 @@ namespace Cysharp.Threading.Tasks
     /// <summary>Runs a suspended state machine from its boxed copy.</summary>
     internal sealed class StateMachineBox<TStateMachine> where TStateMachine : IAsyncStateMachine
     {
-        public TStateMachine stateMachine;
+        private TStateMachine _stateMachine;
 
-        public void MoveNext() => stateMachine.MoveNext();
+        /// <summary>
+        /// The builder's field is set before the state machine, which holds the builder, is copied
+        /// into the box, so the copy that runs on knows it is boxed.
+        /// </summary>
+        public static Action Box(ref TStateMachine stateMachine, ref Action moveNext)
+        {
+            if (moveNext == null)
+            {
+                var box = new StateMachineBox<TStateMachine>();
+                moveNext = box.MoveNext;
+                box._stateMachine = stateMachine;
+            }
+            return moveNext;
+        }
+
+        private void MoveNext() => _stateMachine.MoveNext();
     }
 
     public struct AsyncUniTaskMethodBuilder
@@ -278,14 +291,8 @@ namespace Cysharp.Threading.Tasks
 
         private Action MoveNext<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
         {
-            if (_moveNext == null)
-            {
-                _promise ??= new Promise();
-                var box = new StateMachineBox<TStateMachine>();
-                _moveNext = box.MoveNext;
-                box.stateMachine = stateMachine;
-            }
-            return _moveNext;
+            _promise ??= new Promise();
+            return StateMachineBox<TStateMachine>.Box(ref stateMachine, ref _moveNext);
         }
     }
 
@@ -316,14 +323,8 @@ namespace Cysharp.Threading.Tasks
 
         private Action MoveNext<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
         {
-            if (_moveNext == null)
-            {
-                _promise ??= new Promise();
-                var box = new StateMachineBox<TStateMachine>();
-                _moveNext = box.MoveNext;
-                box.stateMachine = stateMachine;
-            }
-            return _moveNext;
+            _promise ??= new Promise();
+            return StateMachineBox<TStateMachine>.Box(ref stateMachine, ref _moveNext);
         }
     }
 
@@ -355,16 +356,8 @@ namespace Cysharp.Threading.Tasks
             where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine =>
             awaiter.UnsafeOnCompleted(ExternalAwait.Track<TAwaiter>(MoveNext(ref stateMachine)));
 
-        private Action MoveNext<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
-        {
-            if (_moveNext == null)
-            {
-                var box = new StateMachineBox<TStateMachine>();
-                _moveNext = box.MoveNext;
-                box.stateMachine = stateMachine;
-            }
-            return _moveNext;
-        }
+        private Action MoveNext<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine =>
+            StateMachineBox<TStateMachine>.Box(ref stateMachine, ref _moveNext);
     }
 
     /// <summary>UniTask's bridge to Addressables operations.</summary>

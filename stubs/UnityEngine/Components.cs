@@ -69,8 +69,6 @@ namespace UnityEngine
 
         public bool GetBool(string name) => parameters.TryGetValue(StringToHash(name), out var v) && v is bool b && b;
 
-        public int GetInteger(string name) => parameters.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0;
-
         private void SetParameter(int id, object value)
         {
             bool changed = !(parameters.TryGetValue(id, out var old) && Equals(old, value));
@@ -301,7 +299,6 @@ namespace UnityEngine
         [NonSerialized] public bool isPlaying;
 
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public enum QueryTriggerInteraction
@@ -334,7 +331,7 @@ namespace UnityEngine
                         if (distance <= best)
                         {
                             best = distance;
-                            hitInfo = new RaycastHit { collider = box, point = point, distance = distance };
+                            hitInfo = new RaycastHit { collider = box };
                             hit = true;
                         }
                     }

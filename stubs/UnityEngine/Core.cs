@@ -9,8 +9,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
-        Warning,
         Log,
         Exception
     }
@@ -18,7 +16,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Application.Write(message?.ToString() ?? "Null", LogType.Log);
-        public static void LogWarning(object message) => Application.Write(message?.ToString() ?? "Null", LogType.Warning);
         public static void LogError(object message) => Application.Write(message?.ToString() ?? "Null", LogType.Error);
         public static void LogException(Exception exception) => Application.Write(exception.ToString(), LogType.Exception);
     }

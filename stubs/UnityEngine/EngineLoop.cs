@@ -89,7 +89,6 @@ namespace UnityEngine
         public static float time => (float)EngineLoop.time;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount => EngineLoop.frameCount;
     }
 
     public static class EngineLoop

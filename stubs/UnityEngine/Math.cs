@@ -225,7 +225,6 @@ namespace UnityEngine
         public static int Abs(int i) => Math.Abs(i);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Log(float f, float p) => MathF.Log(f, p);
-        public static float Max(float a, float b) => Math.Max(a, b);
         public static int Max(int a, int b) => Math.Max(a, b);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0, 1);
@@ -243,8 +242,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public struct LayerMask

@@ -92,7 +92,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];

@@ -35,7 +35,6 @@ namespace UnityEngine.Events
         private List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
         public void Invoke()
         {
