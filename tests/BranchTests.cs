@@ -79,16 +79,19 @@ namespace Tests
         }
 
         [Fact]
-        public void AddItem_GivesTheAttackerAnItem()
+        public void AddItem_GivesTheAttackerTheOneItemShown()
         {
             var play = new Play(() => OnlyEffect(CardEffectType.AddItem));
             play.Until(() => play.CanAttack);
             int items = play.P1.NotNullItemCount;
 
             AttackUnbeaten(play);
+            play.Until(() => GameHost.Find("Monitor3/Face/ItemIcon") != null);
+            string shown = Play.Find<UnityEngine.UI.Image>("Monitor3/Face/ItemIcon").sprite.name;
             play.Until(() => play.State is ClearCardOnTableState);
 
-            Assert.True(play.P1.NotNullItemCount > items);
+            Assert.Equal(items + 1, play.P1.NotNullItemCount);
+            Assert.Equal(shown, play.P1.Items[items].sprite.name);
         }
 
         [Fact]

@@ -35,8 +35,6 @@ namespace CardGame.States
             _enterCount++;
             _data.CallOnStartState(this);
             StartEnter().Forget();
-            _pl = _data.CurrentPlayer;
-            _pl.TryLoadItem(_itemCreator.CreateRandomItem());
         }
 
         async Cysharp.Threading.Tasks.UniTaskVoid StartEnter()
