@@ -183,7 +183,8 @@ public class AnimationController : MonoBehaviour, IDisposable
     /// </summary>
     private void StateEnd(BaseState state)
     {
-        bool isEnemy = _gameController.GameData.CurrentPlayer is CardGame.Core.PlayerEnemy;
+        // EndGameState ends after the game data is cleaned, so it has no current player to read.
+        bool isEnemy = state is not CardGame.States.EndGameState && _gameController.GameData.CurrentPlayer is CardGame.Core.PlayerEnemy;
         switch (state)
         {
             case CardGame.States.EndGameState _:

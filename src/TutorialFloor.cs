@@ -68,6 +68,7 @@ public class TutorialFloor : Floor
         GameObject.Destroy(G.GetServise<PlayerEnemy>().Animator.gameObject);
         Addressables.Release(gameOperationHandle);
         G.GetServise<EnemyAILoader>().Dispose();
+        G.GetServise<GameController>().StopGame();
         OnFloorEnd?.Invoke();
     }
 }

@@ -15,31 +15,12 @@ namespace Tests
     {
         private static void OnlyEffect(CardEffectType type) => Assets.Effects = Assets.Effects.Where(x => x.effectType == type).ToArray();
 
-        /// <summary>The player attacks with a card the enemy cannot beat and lets it stand.</summary>
-        private static ICard AttackUnbeaten(Play play)
-        {
-            play.Until(() => play.CanAttack);
-            var card = play.Unbeatable(play.P1, play.P2);
-            play.ClickCard(card);
-            play.Press("enter");
-            play.Until(() => play.CanAddCards);
-            play.Press("enter");
-            return card;
-        }
-
         /// <summary>The enemy attacks and the player takes it.</summary>
         private static void TakeEnemyAttack(Play play)
         {
             play.PassTurn();
             play.Until(() => play.CanDefend && play.Data.table.CardCount > 0);
             play.Press("enter");
-        }
-
-        private static void PickShell(Play play, bool bad)
-        {
-            play.Until(() => GameHost.Find("BulletChoose") != null);
-            bool left = play.P1.Animator.BadBullet == BulletType.Left;
-            play.Button(left == bad ? "LeftShell" : "RightShell");
         }
 
         private static void UseItem(Play play, Item item)
@@ -62,7 +43,7 @@ namespace Tests
             });
 
             TakeEnemyAttack(play);
-            PickShell(play, bad: true);
+            play.PickShell(bad: true);
             play.Until(() => play.Scene == "LoseScene");
         }
 
@@ -72,7 +53,7 @@ namespace Tests
             var play = new Play(() => OnlyEffect(CardEffectType.KillYourSelf));
 
             TakeEnemyAttack(play);
-            PickShell(play, bad: false);
+            play.PickShell(bad: false);
             play.Until(() => play.State is UseEffectState || play.State is ClearCardOnTableState);
 
             Assert.Equal(2, play.Data.CurrentPoints);
@@ -85,7 +66,7 @@ namespace Tests
             play.Until(() => play.CanAttack);
             int items = play.P1.NotNullItemCount;
 
-            AttackUnbeaten(play);
+            play.AttackUnbeaten();
             play.Until(() => GameHost.Find("Monitor3/Face/ItemIcon") != null);
             string shown = Play.Find<UnityEngine.UI.Image>("Monitor3/Face/ItemIcon").sprite.name;
             play.Until(() => play.State is ClearCardOnTableState);

@@ -24,9 +24,13 @@ namespace Tests
         }
 
         [Fact]
-        public void Elevator_VisitsEachFloorAndTheLastLoadsTheWinScene()
+        public void Elevator_AfterAWonMatchGoesOnToTheNextFloorsAndTheLastLoadsTheWinScene()
         {
-            var play = new Play(() => Assets.Floors = new Floor[] { Assets.DialogueFloor, Assets.EndFloor });
+            var play = new Play(() =>
+            {
+                Assets.Effects = new[] { Assets.Effects[1] };
+                Assets.Floors = new Floor[] { Assets.TutorialFloor, Assets.DialogueFloor, Assets.EndFloor };
+            });
             var visited = new List<Floor>();
             var exited = new List<Floor>();
             var cycle = G.GetServise<ElevatorCycle>();
@@ -36,12 +40,14 @@ namespace Tests
 
             play.Until(() => visited.Count == 1);
             Assert.False(table.GetBool("IsClosed"));
+            play.ShootEnemy();
             play.Until(() => exited.Count == 1);
             Assert.True(table.GetBool("IsClosed"));
             play.Until(() => play.Scene == "WinScene");
 
-            Assert.Equal(new Floor[] { Assets.DialogueFloor, Assets.EndFloor }, visited);
-            Assert.Equal(new Floor[] { Assets.DialogueFloor }, exited);
+            Assert.Equal(Assets.Floors, visited);
+            Assert.Equal(new Floor[] { Assets.TutorialFloor, Assets.DialogueFloor }, exited);
+            Assert.Empty(play.Errors);
         }
 
         [Fact]
@@ -85,26 +91,19 @@ namespace Tests
         }
 
         [Fact]
-        public void Effects_TheAttackerShootsTheChosenTargetThePointsMoveAndAKillAtTheGoalEndsTheFloor()
+        public void Effects_TheAttackerShootsTheChosenTargetAndThePointsMove()
         {
-            var play = new Play(() => Assets.Effects = new[] { Assets.Effects[1] });
-            var visited = new List<Floor>();
-            G.GetServise<ElevatorCycle>().OnVisitFloor += visited.Add;
-            play.Until(() => play.CanAttack);
+            var play = new Play(() =>
+            {
+                Assets.Effects = new[] { Assets.Effects[1] };
+                Assets.Floors = new Floor[] { Assets.GameFloor };
+            });
 
-            play.ClickCard(play.Unbeatable(play.P1, play.P2));
-            play.Press("enter");
-            play.Until(() => play.CanAddCards);
-            play.Press("enter");
-            play.Until(() => GameHost.Find("TargetChoose") != null);
-            play.Button("ShootEnemy");
-            play.Until(() => GameHost.Find("BulletChoose") != null);
-            play.Button(play.P1.Animator.BadBullet == BulletType.Left ? "LeftShell" : "RightShell");
-            play.Until(() => play.State is EndGameState);
+            play.ShootEnemy();
+            play.Until(() => play.State is ClearCardOnTableState);
 
             Assert.Equal(3, play.Data.CurrentPoints);
             Assert.Equal(3, Closers().Count(x => x == DoorCloserAnimations.CloserState.Close));
-            play.Until(() => visited.Contains(Assets.DialogueFloor));
         }
 
         [Fact]
@@ -153,18 +152,24 @@ namespace Tests
         }
 
         [Fact]
-        public void Trader_RecordsAndAppliesTheClickedUpgrade()
+        public void Trader_AfterAWonMatchTheClickedUpgradeIsAppliedInTheNextMatch()
         {
-            var play = new Play(() => Assets.Floors = new Floor[] { Assets.TraderFloor, Assets.EndFloor });
+            var play = new Play(() =>
+            {
+                Assets.Effects = new[] { Assets.Effects[1] };
+                Assets.Floors = new Floor[] { Assets.TutorialFloor, Assets.TraderFloor, Assets.ItemsGameFloor, Assets.EndFloor };
+            }, seed: 2);
+            play.ShootEnemy();
             play.Until(() => GameHost.Find("UpgradeTarget")?.transform.childCount == 3);
             play.Wait(2);
-            string name = Play.Text("UpgradeTarget/1/Name");
-            var upgrades = G.GetServise<GameUpgradesData>();
 
-            play.Click("UpgradeTarget/1");
+            play.Click(GameHost.PathOf(GameHost.Find("UpgradeTarget").transform.Cast<Transform>().First(x => Play.Text(GameHost.PathOf(x) + "/Name") == "Цепь")));
+            play.Until(() => play.Data.players != null && play.Data.GoalPoints == 4);
+            play.ShootEnemy();
+            play.Until(() => play.State is EndGameState);
+
+            Assert.Equal(4, play.Data.CurrentPoints);
             play.Until(() => play.Scene == "WinScene");
-
-            Assert.Equal(name, Assert.Single(upgrades.Upgrades).Value.Item1.BaseUpgradeParams.name);
         }
 
         [Fact]

@@ -136,6 +136,32 @@ namespace Tests
                 Press("enter");
         }
 
+        /// <summary>The player attacks with a card the enemy cannot beat and lets it stand.</summary>
+        public void AttackUnbeaten()
+        {
+            Until(() => CanAttack);
+            ClickCard(Unbeatable(P1, P2));
+            Press("enter");
+            Until(() => CanAddCards);
+            Press("enter");
+        }
+
+        public void PickShell(bool bad)
+        {
+            Until(() => GameHost.Find("BulletChoose") != null);
+            bool left = P1.Animator.BadBullet == BulletType.Left;
+            Button(left == bad ? "LeftShell" : "RightShell");
+        }
+
+        /// <summary>An attack that stands, whose ChooseWhoNeedDead effect the player turns on the enemy.</summary>
+        public void ShootEnemy()
+        {
+            AttackUnbeaten();
+            Until(() => GameHost.Find("TargetChoose") != null);
+            Button("ShootEnemy");
+            PickShell(bad: true);
+        }
+
         /// <summary>Gives the player an item that reaches the table at the next deal.</summary>
         public void Order(Item item)
         {

@@ -100,12 +100,13 @@ namespace CardGame.Core
 
         public async UniTask UpdateGame()
         {
+            // The token is kept, since StopGame can run inside fsm.Update and clears the field.
+            CancellationToken token = _stopGameToken.Token;
             while (true)
             {
                 fsm.Update();
-                // The token is read on every pass; the loop stops through cancellation rather than
-                // through the while condition.
-                await UniTask.WaitForEndOfFrame(_stopGameToken.Token);
+                // The loop stops through cancellation rather than through the while condition.
+                await UniTask.WaitForEndOfFrame(token);
             }
         }
     }
