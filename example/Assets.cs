@@ -53,7 +53,7 @@ namespace Host
             Phone = MakeItem<Item>(ItemType.Phone, "Телефон", "Меняет козырь", Phone_Visual());
             Items = new[] { Lighter, Knife, Bottle, Phone };
 
-            TrailGhost = Image("TrailGhost", Build.Object("TrailGhostRoot", ui: true)).transform;
+            TrailGhost = Image("TrailGhost", Build.Object("TrailGhostRoot", ui: true), Sprite("Trail")).transform;
             Shell = Build.Object("Shell").Add<Rigidbody>();
             Shell.gameObject.Add<DestroyElementWithScale>("interval", 2f, "duration", 1f);
             LiveShell = Build.Object("LiveShell").Add<Rigidbody>();

@@ -147,6 +147,13 @@ namespace Host
             var text = new StringBuilder($"scene {EngineLoop.ActiveSceneName}\n");
             foreach (var (path, items) in lines)
                 text.AppendLine($"{path}: {string.Join(" ", items)}");
+            var rig = Find("Player")?.GetComponent<Animator>();
+            if (rig != null)
+            {
+                text.AppendLine($"camera: {(CamState)rig.GetInteger("StatePos")}");
+                var lamps = EngineLoop.LiveObjects().Where(x => x.name == "Lamp").Select(x => $"[{x.GetComponent<Renderer>().material.name}]");
+                text.AppendLine($"lamps: {string.Join(" ", lamps)}");
+            }
             return text.ToString();
         }
     }

@@ -36,6 +36,7 @@ namespace Host
             // Camera rig: the animator that moves between camera positions, the shake target, the camera.
             var player = Build.Object("Player");
             var rigAnimator = player.Add<Animator>();
+            rigAnimator.SetInteger("StatePos", (int)CamState.Base);
             var shake = Build.Object("Shake", player);
             var cameraGo = Build.Object("Main Camera", shake);
             var camera = cameraGo.Add<Camera>();
@@ -114,15 +115,20 @@ namespace Host
             var itemIcon = Image("ItemIcon", animFace);
             itemIcon.gameObject.Add<MotionTrail>().ghostPrefab = Assets.TrailGhost;
             var points = monitor3.Add<MonitorTextItemPrinter>("monitorMat", Material("Monitor3"), "monitorText", Text("Text", monitor3),
-                "animFace", animFace, "itemIco", itemIcon, "pcIco", Build.Object("PCIcon", animFace, ui: true).GetComponent<RectTransform>());
+                "animFace", animFace, "itemIco", itemIcon, "pcIco", Build.Object("PCIcon", animFace, new Vector3(0.2f, -0.15f, 0), ui: true).GetComponent<RectTransform>());
             monitors.Add<MonitorsController>("minPix", 0f, "monitor1", trump, "monitor2", turns, "monitor3", points);
+            // A closer starts closed with its lamp on; its Close clip lights the lamp, its Open clip puts it out.
             var closers = new DoorCloserAnimations[6];
+            var lampOn = Material("LampOn");
             for (int i = 0; i < closers.Length; i++)
             {
                 var closer = Build.Object($"DoorCloser{i}", position: new Vector3(-1 + i * 0.4f, 0.9f, 2.5f));
-                closers[i] = closer.Add<DoorCloserAnimations>("anim", closer.Add<Animation>(), "source", closer.Audio(),
-                    "lamps", new Renderer[] { Build.Object("Lamp", closer).Add<MeshRenderer>() }, "enterSound", Clip("CloserIn"),
-                    "exitSound", Clip("CloserOut"), "enableMat", Material("LampOn"), "disableMat", Material("LampOff"), "inactiveMat", Material("LampInactive"));
+                var clips = closer.Add<Animation>();
+                clips.AddClipEvent("Close", 0.5f, "DoLampEnable", 0);
+                clips.AddClipEvent("Open", 0.5f, "DoLampDisable", 0);
+                closers[i] = closer.Add<DoorCloserAnimations>("anim", clips, "source", closer.Audio(),
+                    "lamps", new Renderer[] { Build.Object("Lamp", closer).Add<MeshRenderer>("material", lampOn) }, "enterSound", Clip("CloserIn"),
+                    "exitSound", Clip("CloserOut"), "enableMat", lampOn, "disableMat", Material("LampOff"), "inactiveMat", Material("LampInactive"));
             }
             var poster = Build.Object("Poster", position: new Vector3(0.9f, 0.3f, 1.6f));
             poster.Add<BoxCollider>("size", new Vector3(0.2f, 0.3f, 0.01f));

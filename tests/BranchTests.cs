@@ -69,6 +69,7 @@ namespace Tests
             play.AttackUnbeaten();
             play.Until(() => GameHost.Find("Monitor3/Face/ItemIcon") != null);
             string shown = Play.Find<UnityEngine.UI.Image>("Monitor3/Face/ItemIcon").sprite.name;
+            play.Until(() => GameHost.Find("Monitor3/Face/TrailGhost(Clone)") != null);
             play.Until(() => play.State is ClearCardOnTableState);
 
             Assert.Equal(items + 1, play.P1.NotNullItemCount);

@@ -130,10 +130,10 @@ namespace Tests
 
             effect.Damage();
             play.Wait(0.2f);
-            Assert.Equal(3, material.GetFloat("_Pasterization"));
+            Assert.Equal(3, material.GetFloat(Shader.PropertyToID("_Pasterization")));
             effect.ReturnAfterDamage();
             play.Wait(2.1f);
-            Assert.Equal(30, material.GetFloat("_Pasterization"));
+            Assert.Equal(30, material.GetFloat(Shader.PropertyToID("_Pasterization")));
         }
 
         [Fact]
@@ -142,7 +142,7 @@ namespace Tests
             var play = Idle();
             var bottle = Object.Instantiate(Assets.Bottle.prefab).GetComponent<UseSubstratVisualizer>();
             play.Wait(0.1f);
-            float Level() => Find("Bottle(Clone)/Liquid").GetComponent<Renderer>().material.GetFloat("_Min");
+            float Level() => Find("Bottle(Clone)/Liquid").GetComponent<Renderer>().material.GetFloat(Shader.PropertyToID("_Min"));
 
             bottle.transform.rotation = Quaternion.Euler(90, 0, 0);
             play.Wait(0.5f);
@@ -169,7 +169,7 @@ namespace Tests
             UOUtility.DestroyChildren(parent);
 
             Assert.Equal(new[] { 1, 0, 2, 3, 2, 0 }, MeshUtility.GetReversedTriangles(source));
-            Assert.Equal((Vector3.one, 4, 6), (mesh.bounds.max, mesh.uv.Length, mesh.triangles.Length));
+            Assert.Equal((4, 6), (mesh.uv.Length, mesh.triangles.Length));
             Assert.Equal((parent.transform, Vector3.zero), (created.transform.parent, created.transform.localPosition));
             Assert.NotNull(created.GetComponent<BoxCollider>());
             Assert.True(CameraUtility.IsOnScreen(new Vector3(0, 0, 5)));

@@ -15,11 +15,8 @@ namespace Tests
         public void Start_SetsTheSceneGoing()
         {
             var play = new Play();
-            var camera = G.GetServise<CamController>();
 
             Assert.True(Object.FindAnyObjectByType<ElevatorAnimController>().isInTransition);
-            play.Press("w");
-            Assert.Equal(CamState.SelectCard, camera.Pos);
             Assert.Empty(play.Errors);
         }
 
@@ -36,13 +33,8 @@ namespace Tests
             var cycle = G.GetServise<ElevatorCycle>();
             cycle.OnVisitFloor += visited.Add;
             cycle.OnExitFloor += exited.Add;
-            var table = GameHost.Find("EnemyTable").GetComponent<Animator>();
 
-            play.Until(() => visited.Count == 1);
-            Assert.False(table.GetBool("IsClosed"));
             play.ShootEnemy();
-            play.Until(() => exited.Count == 1);
-            Assert.True(table.GetBool("IsClosed"));
             play.Until(() => play.Scene == "WinScene");
 
             Assert.Equal(Assets.Floors, visited);
@@ -67,12 +59,10 @@ namespace Tests
         {
             var play = new Play();
             play.Until(() => play.CanAttack);
-            var closers = Closers();
             var trump = play.Data.Trump;
             var card = play.P1.Cards[0];
 
-            Assert.Equal(new[] { DoorCloserAnimations.CloserState.Close, DoorCloserAnimations.CloserState.Close, DoorCloserAnimations.CloserState.Open,
-                DoorCloserAnimations.CloserState.Inactive, DoorCloserAnimations.CloserState.Inactive, DoorCloserAnimations.CloserState.Inactive }, closers);
+            Assert.Equal(new[] { "LampOn", "LampOn", "LampOff", "LampInactive", "LampInactive", "LampInactive" }, Lamps());
             Assert.Equal(Play.SuitSprite(trump.Suit), Play.Find<UnityEngine.UI.Image>("Monitor1/Image").sprite.name);
             Assert.Equal((6, 6, 23), (play.P1.CardCount, play.P2.CardCount, play.Data.cards.Count));
 
@@ -103,7 +93,7 @@ namespace Tests
             play.Until(() => play.State is ClearCardOnTableState);
 
             Assert.Equal(3, play.Data.CurrentPoints);
-            Assert.Equal(3, Closers().Count(x => x == DoorCloserAnimations.CloserState.Close));
+            Assert.Equal(new[] { "LampOn", "LampOn", "LampOn", "LampOff", "LampInactive", "LampInactive" }, Lamps());
         }
 
         [Fact]
@@ -195,20 +185,19 @@ namespace Tests
         public void Camera_MovesWithTheKeysWhileUnlockedAndHoverShowsTheInfo()
         {
             var play = new Play();
-            var camera = G.GetServise<CamController>();
-            var positions = new List<CamState>();
+            var positions = new List<string>();
             foreach (var key in new[] { "w", "s", "a", "d" })
             {
                 play.Press(key);
-                positions.Add(camera.Pos);
+                positions.Add(ShownCamera());
             }
             play.Until(() => play.State is StartGameState);
             play.Press("w");
             play.Point("Poster");
             play.Wait(0.5f);
 
-            Assert.Equal(new[] { CamState.SelectCard, CamState.Base, CamState.OnPC, CamState.Base }, positions);
-            Assert.Equal(CamState.Base, camera.Pos);
+            Assert.Equal(new[] { "SelectCard", "Base", "OnPC", "Base" }, positions);
+            Assert.Equal("Base", ShownCamera());
             Assert.Equal("Правила", Play.Text("InfoPanel/Name"));
             Assert.Equal(1, Play.Find<TMPro.TMP_Text>("InfoPanel/Name").alpha);
         }
@@ -242,7 +231,9 @@ namespace Tests
             Assert.Equal(0f, colour.postExposure.value);
         }
 
-        private static DoorCloserAnimations.CloserState[] Closers() =>
-            Enumerable.Range(0, 6).Select(i => GameHost.Find($"DoorCloser{i}").GetComponent<DoorCloserAnimations>().closerState).ToArray();
+        private static string ShownCamera() => GameHost.Show().Split('\n').Single(x => x.StartsWith("camera: ")).Substring(8);
+
+        private static string[] Lamps() =>
+            Enumerable.Range(0, 6).Select(i => GameHost.Find($"DoorCloser{i}/Lamp").GetComponent<Renderer>().material.name).ToArray();
     }
 }

@@ -83,7 +83,7 @@ namespace UnityEngine.AddressableAssets
         {
             var operation = new AsyncOperation<TObject>();
             var handle = new AsyncOperationHandle<TObject> { operation = operation };
-            EngineLoop.Schedule(0, () =>
+            EngineLoop.Schedule(Time.deltaTime, () =>
             {
                 if (catalog.TryGetValue(key, out var asset))
                 {

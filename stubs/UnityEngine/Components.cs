@@ -67,7 +67,7 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) => SetParameter(StringToHash(name), value);
 
-        public bool GetBool(string name) => parameters.TryGetValue(StringToHash(name), out var v) && v is bool b && b;
+        public int GetInteger(string name) => parameters.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0;
 
         private void SetParameter(int id, object value)
         {
@@ -98,14 +98,27 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The legacy animation component; it remembers the clip last played.</summary>
+    /// <summary>The legacy animation component: a clip that plays calls its animation events.</summary>
     public class Animation : Behaviour
     {
-        public string playing;
+        private List<(string clip, float delay, string method, object argument)> clipEvents = new List<(string, float, string, object)>();
+        [NonSerialized] private int _played;
 
+        /// <summary>What a clip holds: the method it calls on this object's scripts, after the delay, with the argument.</summary>
+        public void AddClipEvent(string clip, float delay, string method, object argument) => clipEvents.Add((clip, delay, method, argument));
+
+        /// <summary>A clip that starts stops the events of the last.</summary>
         public bool Play(string animation)
         {
-            playing = animation;
+            int played = ++_played;
+            foreach (var e in clipEvents.FindAll(e => e.clip == animation))
+            {
+                EngineLoop.Schedule(e.delay, () =>
+                {
+                    if (played == _played && this != null && enabled && gameObject.activeInHierarchy)
+                        gameObject.SendMessage(e.method, e.argument);
+                });
+            }
             return true;
         }
     }
@@ -148,7 +161,6 @@ namespace UnityEngine
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public float GetFloat(int nameID) => floats.TryGetValue(nameID, out float v) ? v : 0;
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
 
         internal override Object CloneAsset()
         {
@@ -189,7 +201,6 @@ namespace UnityEngine
         public Vector2[] uv6 { get; set; }
         public Vector2[] uv7 { get; set; }
         public Vector2[] uv8 { get; set; }
-        public Bounds bounds { get; private set; }
 
         public Vector3[] vertices
         {
@@ -215,23 +226,9 @@ namespace UnityEngine
             }
         }
 
-        public void RecalculateBounds()
-        {
-            if (verticesValue.Length == 0)
-            {
-                bounds = default;
-                return;
-            }
-            Vector3 min = verticesValue[0], max = verticesValue[0];
-            foreach (var v in verticesValue)
-            {
-                min = Vector3.Min(min, v);
-                max = Vector3.Max(max, v);
-            }
-            bounds = new Bounds { min = min, max = max };
-        }
+        /// <summary>Bounds and tangents are render data only; nothing here draws.</summary>
+        public void RecalculateBounds() { }
 
-        /// <summary>Tangents are render data only; nothing here draws.</summary>
         public void RecalculateTangents() { }
     }
 

@@ -111,7 +111,7 @@ namespace UnityEngine
         private static long timerOrder;
         private static bool inEndOfFrame;
         private static int suspended;
-        private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
         private static readonly MainThreadContext mainThread = new MainThreadContext();
 
         public static string ActiveSceneName => activeScene?.name;
@@ -268,14 +268,15 @@ namespace UnityEngine
                 CollectBehaviours(child.gameObject, list);
         }
 
-        internal static bool Send(MonoBehaviour mb, string message)
+        /// <summary>Calls the method that takes the value, or none when there is no value.</summary>
+        internal static bool Send(MonoBehaviour mb, string message, object value = null)
         {
-            var method = FindMethod(mb.GetType(), message);
+            var method = FindMethod(mb.GetType(), message, value?.GetType());
             if (method == null)
                 return false;
             try
             {
-                method.Invoke(mb, null);
+                method.Invoke(mb, value == null ? null : new[] { value });
             }
             catch (TargetInvocationException e)
             {
@@ -284,18 +285,18 @@ namespace UnityEngine
             return true;
         }
 
-        private static MethodInfo FindMethod(Type type, string name)
+        private static MethodInfo FindMethod(Type type, string name, Type parameter)
         {
-            if (methods.TryGetValue((type, name), out var found))
+            if (methods.TryGetValue((type, name, parameter), out var found))
                 return found;
             for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 found = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, Type.EmptyTypes, null);
+                    null, parameter == null ? Type.EmptyTypes : new[] { parameter }, null);
                 if (found != null)
                     break;
             }
-            methods[(type, name)] = found;
+            methods[(type, name, parameter)] = found;
             return found;
         }
 

@@ -211,13 +211,13 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the named method on every script of this object, as animation events do.</summary>
-        public void SendMessage(string methodName)
+        public void SendMessage(string methodName, object value = null)
         {
             bool received = false;
             foreach (var c in components.ToArray())
             {
                 if (c is MonoBehaviour mb && !mb.destroyed)
-                    received |= EngineLoop.Send(mb, methodName);
+                    received |= EngineLoop.Send(mb, methodName, value);
             }
             if (!received)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
