@@ -39,15 +39,24 @@ namespace Host
             EngineLoop.Step();
         }
 
-        /// <summary>Moves the mouse over the object, as seen by the main camera, and lets a frame pass.</summary>
+        /// <summary>
+        /// Moves the mouse over the object, as seen by the main camera, and lets a frame pass. On the
+        /// computer's screen the mouse moves the screen's cursor instead, by as much as lies between them.
+        /// </summary>
         public static bool Point(string path)
         {
             var go = Find(path);
             if (go == null)
                 return false;
-            var box = go.GetComponent<BoxCollider>();
-            Vector3 center = box != null ? go.transform.TransformPoint(box.center) : go.transform.position;
-            Mouse.current.WarpCursorPosition(Camera.main.WorldToScreenPoint(center));
+            var cursor = Find("Computer/Cursor")?.transform;
+            if (go.GetComponentInParent<PC.PCItemsWindow>() != null)
+                Mouse.current.Move((Vector2)(cursor.parent.InverseTransformPoint(go.transform.position) - cursor.localPosition));
+            else
+            {
+                var box = go.GetComponent<BoxCollider>();
+                Vector3 center = box != null ? go.transform.TransformPoint(box.center) : go.transform.position;
+                Mouse.current.WarpCursorPosition(Camera.main.WorldToScreenPoint(center));
+            }
             EngineLoop.Step();
             return true;
         }
@@ -131,7 +140,7 @@ namespace Host
             }
             foreach (var go in EngineLoop.LiveObjects().Where(x => x.activeInHierarchy))
             {
-                if (go.GetComponent<Button>() != null)
+                if (go.GetComponent<Button>()?.interactable == true)
                     Add(PathOf(go.transform), "(button)");
                 foreach (var graphic in go.GetComponents<Graphic>())
                 {

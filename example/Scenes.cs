@@ -79,9 +79,26 @@ namespace Host
             Image("Background", info);
             info.Add<InfoPrinter>("nameText", Text("Name", info), "description", Text("Description", info));
 
-            // The PC's cursor.
-            var pc = Build.Object("PC", hud, ui: true);
-            var cursor = Build.Object("Cursor", pc, ui: true).GetComponent<RectTransform>();
+            // The computer's screen beside the table, in its own pixels: the cursor and the Items window
+            // with the six carried items over the two orders.
+            var computer = Build.Object("Computer", position: new Vector3(-0.6f, 0, 1.2f), ui: true);
+            computer.transform.localScale = Vector3.one * 0.0005f;
+            var window = Build.Object("ItemsWindow", computer, ui: true);
+            var items = Build.Object("Items", window, ui: true);
+            var orders = Build.Object("Orders", window, ui: true);
+            var itemSlots = new Button[6];
+            var itemIcons = new Image[6];
+            var orderIcons = new Image[2];
+            for (int i = 0; i < itemSlots.Length; i++)
+            {
+                var slot = Slot(items, new Vector2(-375 + i * 150, 150));
+                itemSlots[i] = slot.Add<Button>();
+                itemIcons[i] = Image("Icon", slot);
+            }
+            for (int i = 0; i < orderIcons.Length; i++)
+                orderIcons[i] = Image("Icon", Slot(orders, new Vector2(-75 + i * 150, -150)));
+            window.Add<PC.PCItemsWindow>("itemSlots", itemSlots, "itemIcons", itemIcons, "orderIcons", orderIcons);
+            var cursor = Build.Object("Cursor", computer, ui: true).GetComponent<RectTransform>();
 
             // Table: where cards are played, the hands, the dispenser, the card targets of the items.
             var table = Build.Object("Table");
@@ -219,6 +236,14 @@ namespace Host
             animator.AddClipEvent("DropItem", null, 0.5f, "DropItem");
             return go.Add<ItemVisualController>("animator", animator, "spawnTarget", go.transform,
                 "target", Build.Object(name + "Place", parent, position).transform, "itemMoveDuration", 0.5f);
+        }
+
+        private static GameObject Slot(GameObject parent, Vector2 position)
+        {
+            var slot = Image("Slot", parent).rectTransform;
+            slot.anchoredPosition = position;
+            slot.sizeDelta = new Vector2(120, 120);
+            return slot.gameObject;
         }
 
         private static void Button(string name, GameObject parent, string text, UnityEngine.Events.UnityAction onClick)

@@ -82,7 +82,7 @@ public class AnimationController : MonoBehaviour, IDisposable
         {
             SubtractPos();
         }
-        else if (_controller.Pos == CamState.Base)
+        else if (_controller.Pos == CamState.Base || _controller.Pos == CamState.UsePC)
         {
             AddPos();
         }
@@ -115,12 +115,12 @@ public class AnimationController : MonoBehaviour, IDisposable
     }
 
     /// <summary>
-    /// PC input is active only while the camera rests at Base and is disabled at every other
+    /// PC input is active only while the camera rests at UsePC and is disabled at every other
     /// position.
     /// </summary>
     private void EndTransform()
     {
-        if (_controller.Pos == CamState.Base)
+        if (_controller.Pos == CamState.UsePC)
         {
             _pCController.Initialize();
         }

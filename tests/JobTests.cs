@@ -97,12 +97,21 @@ namespace Tests
         }
 
         [Fact]
-        public void Items_TheLighterBurnsAHandCardAndTheDispenserRefillsTheHand()
+        public void Items_OrderedOnTheComputerTheLighterReachesTheTableAndBurnsAHandCard()
         {
-            var play = new Play();
-            play.Until(() => play.Started);
-            play.Order(Assets.Lighter);
+            var play = new Play(() => Assets.Items = new[] { Assets.Lighter });
             play.Until(() => play.CanAttack);
+
+            play.Press("a");
+            play.Press("w");
+            play.Click("Items/1");
+            Assert.All(play.P1.OrderedItems, Assert.Null);
+            play.Click("Items/0");
+            play.Press("s");
+            play.Press("d");
+            Assert.Equal("Зажигалка", Play.Find<UnityEngine.UI.Image>("Orders/0/Icon").sprite.name);
+            play.PassTurn();
+            play.Until(() => play.CanDefend && play.P1.TabledItem[0] != null);
             var burnt = play.P1.Cards[2];
             int deck = play.Data.cards.Count;
 
@@ -110,7 +119,7 @@ namespace Tests
             play.Until(() => play.State is DestroyCard);
             play.Wait(1);
             play.ClickCard(burnt);
-            play.Until(() => play.CanAttack);
+            play.Until(() => play.CanDefend);
 
             Assert.DoesNotContain(burnt, play.P1.Cards);
             Assert.Equal(6, play.P1.CardCount);

@@ -113,7 +113,7 @@ namespace UnityEngine.InputSystem
         }
     }
 
-    /// <summary>The host's mouse: it is moved to a screen point and clicked there.</summary>
+    /// <summary>The host's mouse: it is moved to a screen point or by a delta, and clicked.</summary>
     public class Mouse
     {
         public static Mouse current { get; } = new Mouse();
@@ -125,6 +125,9 @@ namespace UnityEngine.InputSystem
             position.value = screenPosition;
             InputAction.Send("<Mouse>/position", screenPosition, true);
         }
+
+        /// <summary>The mouse moves by the delta, as a locked cursor reports it.</summary>
+        public void Move(Vector2 delta) => InputAction.Send("<Mouse>/delta", delta, true);
 
         public void Click()
         {
