@@ -163,16 +163,6 @@ namespace Tests
         }
 
         [Fact]
-        public void GameFloor_TalksWithItsDialogueKeyAndPlaysForItsPoints()
-        {
-            var play = new Play(() => Assets.Floors = new Floor[] { Assets.GameFloor });
-            play.Until(() => play.Started);
-
-            Assert.Equal("Ещё один пассажир.", play.Lines[0]);
-            Assert.Equal((4, 2), (play.Data.GoalPoints, play.Data.CurrentPoints));
-        }
-
-        [Fact]
         public void CardSharper_DealsThreeOfTheTopValueOnTheFirstTurn()
         {
             var play = new Play(seed: 2);

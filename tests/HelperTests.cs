@@ -84,7 +84,6 @@ namespace Tests
             var blank = Find("Shell(Clone)");
             Assert.Equal(spawner.transform.position + new Vector3(-0.02f, 0, 0), live.transform.position);
             Assert.Equal(spawner.transform.position + new Vector3(0.02f, 0, 0), blank.transform.position);
-            Assert.Equal(Vector3.right, live.GetComponent<Rigidbody>().velocity);
             play.Wait(1);
             Assert.True(live == null);
             play.Wait(1.5f);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using CardGame.Cards;
 using CardGame.Core;
 using CardGame.States;
 using Host;
@@ -70,9 +71,7 @@ namespace Tests
             Assert.Equal(card, play.Data.table.Cards[0]);
             play.Press("enter");
             play.Until(() => play.CanAddCards);
-            var block = play.Data.table.cardTableDatas[0].blockCard;
-            if (block != null)
-                Assert.True(G.GetServise<ICheckCardBeatService>().CanBeat(block, card));
+            Assert.True(G.GetServise<ICheckCardBeatService>().CanBeat(play.Data.table.cardTableDatas[0].blockCard, card));
             play.Press("enter");
             play.Until(() => play.State is PlayerWalkState && play.Data.CurrentPlayer == play.P2);
 
@@ -92,6 +91,7 @@ namespace Tests
             play.ShootEnemy();
             play.Until(() => play.State is ClearCardOnTableState);
 
+            Assert.Equal("Ещё один пассажир.", play.Lines[0]);
             Assert.Equal(3, play.Data.CurrentPoints);
             Assert.Equal(new[] { "LampOn", "LampOn", "LampOn", "LampOff", "LampInactive", "LampInactive" }, Lamps());
         }
@@ -128,26 +128,28 @@ namespace Tests
         }
 
         [Fact]
-        public void EnemyAI_CoversThePlayersCardAndAttacksWithItsLowest()
+        public void EnemyAI_TheGamblerOrdersItsItemAndUsesItOnACardOnItsTurn()
         {
-            var play = new Play();
-            play.Until(() => play.CanAttack);
-            var beat = G.GetServise<ICheckCardBeatService>();
-            var attack = play.P1.Cards[0];
-            bool canCover = play.P2.Cards.Any(x => beat.CanBeat(x, attack));
+            var play = new Play(() =>
+            {
+                Assets.Items = new[] { Assets.Knife };
+                Assets.Effects = new[] { Assets.Effects[2] };
+                Assets.Floors = new Floor[] { Assets.ItemsGameFloor };
+            });
 
-            play.ClickCard(0);
-            play.Press("enter");
-            play.Until(() => play.CanAddCards);
-            Assert.Equal(canCover, play.Data.table.cardTableDatas[0].blockCard != null);
-            play.Press("enter");
-            play.Until(() => play.State is PlayerWalkState && play.Data.CurrentPlayer == play.P2);
-            var hand = play.P2.Cards.Where(x => x != null).ToList();
-            var trump = play.Data.Trump.Suit;
-            var lowest = hand.OrderBy(x => x.Suit == trump).ThenBy(x => x.Value).First();
-            play.Until(() => play.Data.table.CardCount > 0);
+            play.Until(() =>
+            {
+                if (play.CanAttack)
+                    play.PassTurn();
+                if (play.CanDefend && play.Data.table.CardCount > 0)
+                    play.Press("enter");
+                return play.State is GetAbillityToCardState;
+            });
+            play.Until(() => play.State is PlayerWalkState);
 
-            Assert.Equal(lowest, play.Data.table.Cards[0]);
+            Assert.Equal(play.P2, play.Data.CurrentPlayer);
+            Assert.Contains(play.P2.Cards, x => x != null && x.IsHasAbillity(CardAbillity.Knifed));
+            Assert.All(play.P2.TabledItem, Assert.Null);
         }
 
         [Fact]

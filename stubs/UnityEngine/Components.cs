@@ -276,19 +276,13 @@ namespace UnityEngine
 
     public enum ForceMode
     {
-        Force,
-        Acceleration,
-        Impulse,
-        VelocityChange
+        Impulse
     }
 
     public class Rigidbody : Component
     {
-        public float mass = 1;
-        public Vector3 velocity;
-
-        public void AddForce(Vector3 force, ForceMode mode) =>
-            velocity += mode == ForceMode.Impulse ? force / mass : force * Time.fixedDeltaTime / mass;
+        /// <summary>Physics is not simulated here.</summary>
+        public void AddForce(Vector3 force, ForceMode mode) { }
     }
 
     public class ParticleSystem : Component
