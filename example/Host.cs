@@ -48,9 +48,11 @@ namespace Host
             var go = Find(path);
             if (go == null)
                 return false;
-            var cursor = Find("Computer/Cursor")?.transform;
             if (go.GetComponentInParent<PC.PCItemsWindow>() != null)
+            {
+                var cursor = Find("Computer/Cursor").transform;
                 Mouse.current.Move((Vector2)(cursor.parent.InverseTransformPoint(go.transform.position) - cursor.localPosition));
+            }
             else
             {
                 var box = go.GetComponent<BoxCollider>();
