@@ -59,33 +59,37 @@ public class BaseTextPrinter : MonoBehaviour, ITextPrinter
         
             source.Play();
 
-            string resultText = "";
-
-            foreach (char item in text)
+            try
             {
-                // Rebuilding the string each step is quadratic in the line length.
-                resultText += item;
-                output.text = resultText;
+                string resultText = "";
 
-                // Skip input does not shorten typing; it only ends the wait after the full line is
-                // shown.
-                await UniTask.WaitForSeconds(timeBetweenText, cancellationToken: cts.Token);
+                foreach (char item in text)
+                {
+                    // Rebuilding the string each step is quadratic in the line length.
+                    resultText += item;
+                    output.text = resultText;
+
+                    // Skip input does not shorten typing; it only ends the wait after the full line is
+                    // shown.
+                    await UniTask.WaitForSeconds(timeBetweenText, cancellationToken: cts.Token);
+                }
+                
+                source.Stop();
+
+                // Clears any press made during typing so that press cannot dismiss the finished line.
+                _isSkipped = false;
+                await UniTask.WaitUntil(() => _isSkipped, cancellationToken: cts.Token);
+                _isSkipped = false;
             }
-            
-            source.Stop();
+            finally
+            {
+                // Runs on cancel too, so control, the face and the next Print are not left blocked.
+                _input.ReturnControll();
 
-            // Clears any press made during typing so that press cannot dismiss the finished line.
-            _isSkipped = false;
-            await UniTask.WaitUntil(() => _isSkipped, cancellationToken: cts.Token);
-            _isSkipped = false;
+                _isPrintText = false;
 
-            // Cancellation throws before this point, so control and face state are not restored on
-            // cancel.
-            _input.ReturnControll();
-
-            _isPrintText = false;
-
-            face.SetActive(false);
+                face.SetActive(false);
+            }
         }
     }
 }

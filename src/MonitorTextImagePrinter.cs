@@ -24,6 +24,7 @@ public class MonitorTextImagePrinter: MonoBehaviour, ITextPrinter, IImagePrinter
     
     private bool _isPrintText;
     private bool _isShowImage;
+    private AsyncOperationHandle<Sprite> _spriteHandle;
 
     private int pixIndex = Shader.PropertyToID("_Pixelization");
 
@@ -54,6 +55,7 @@ public class MonitorTextImagePrinter: MonoBehaviour, ITextPrinter, IImagePrinter
             .AppendCallback(() =>
             {
                 monitorText.text = text;
+                image.gameObject.SetActive(false);
                 monitorText.gameObject.SetActive(true);
             })
             .Append(monitorMat.DOFloat(_maxPix, pixIndex, _duration))
@@ -66,12 +68,13 @@ public class MonitorTextImagePrinter: MonoBehaviour, ITextPrinter, IImagePrinter
 
     public async UniTask ShowImage(string spriteKey, CancellationTokenSource cts)
     {
-        // The sprite loads before the busy check, so even a call that is dropped performs the
-        // load.
-        var sprite = await Addressables.LoadAssetAsync<Sprite>(spriteKey).ToUniTask();
+        // The sprite loads before the busy check, so a call that is dropped releases its load.
+        var handle = Addressables.LoadAssetAsync<Sprite>(spriteKey);
+        var sprite = await handle.ToUniTask();
         
         if (_isShowImage)
         {
+            Addressables.Release(handle);
             return;
         }
 
@@ -85,6 +88,10 @@ public class MonitorTextImagePrinter: MonoBehaviour, ITextPrinter, IImagePrinter
                 monitorText.gameObject.SetActive(false);
                 image.sprite = sprite;
                 image.gameObject.SetActive(true);
+                // The sprite shown before is no longer used.
+                if (_spriteHandle.IsValid())
+                    Addressables.Release(_spriteHandle);
+                _spriteHandle = handle;
             })
             .Append(monitorMat.DOFloat(_maxPix, pixIndex, _duration))
             .OnComplete(() => _isShowImage = false);

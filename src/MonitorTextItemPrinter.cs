@@ -104,12 +104,10 @@ public class MonitorTextItemPrinter : MonoBehaviour, ITextPrinter
                 itemIco.rectTransform.localScale = itemScale;
                 itemIco.rectTransform.anchoredPosition = itemPos;
             })
-            .Append(monitorMat.DOFloat(_maxPix, pixIndex, _duration));
+            .Append(monitorMat.DOFloat(_maxPix, pixIndex, _duration))
+            .OnComplete(() => _isInAnimation = false);
             
-        // Waits a fixed time computed from the settings, not for the sequence to complete. With
-        // duration 0.2 and both other durations at 1, this is 0.4 + 1 + 1 = 2.4 s.
-        await UniTask.WaitForSeconds(_duration*2 + durationSetPosition + durationShake, cancellationToken: cts.Token);
-
-        _isInAnimation = false;
+        // Ends when the whole sequence, the last unpixelation included, has completed.
+        await UniTask.WaitWhile(() => _isInAnimation, PlayerLoopTiming.Update, cts.Token);
     }
 }

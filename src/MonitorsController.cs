@@ -23,7 +23,7 @@ public class MonitorsController : MonoBehaviour
     [SerializeField] private MonitorTextItemPrinter monitor3;
     
     private GameController _gameController;
-    private CancellationTokenSource cts = new CancellationTokenSource();
+    private CancellationTokenSource cts;
     
     private int pixIndex = Shader.PropertyToID("_Pixelization");
     private Dictionary<string,string> _monitorText = new Dictionary<string, string>();
@@ -58,6 +58,8 @@ public class MonitorsController : MonoBehaviour
     {
         // Needs Construct to have set _gameController before the component is enabled.
         _gameController.GameData.OnEditPoints += UpdatePoints;
+        // OnDisable disposes the previous source, so each enable takes a new one.
+        cts = new CancellationTokenSource();
     }
 
     private void OnDisable()

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using CardGame.Cards;
 using CardGame.Core;
 using CardGame.States;
@@ -177,6 +178,17 @@ namespace Tests
         public void Dialogue_IsTypedAndEachLineWaitsForTheSkipKey()
         {
             var play = new Play { SkipDialogues = false };
+            var cancelled = new CancellationTokenSource();
+            DialogueManager.Instance.StartDialogue(new DialogueNode { phraseIndex = "Стоп" }, cancelled).Forget();
+            play.Wait(0.05f);
+            cancelled.Cancel();
+            play.Wait(0.05f);
+            Assert.Null(play.Dialogue);
+            DialogueManager.Instance.StartDialogue(new DialogueNode { phraseIndex = "Дальше" }, new CancellationTokenSource()).Forget();
+            play.Wait(0.5f);
+            Assert.Equal("Дальше", play.Dialogue);
+            play.Press("space");
+
             play.Until(() => play.Dialogue?.Length > 3);
             string typing = play.Dialogue;
             play.Wait(3);

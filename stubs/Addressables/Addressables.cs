@@ -30,6 +30,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public AsyncOperationStatus Status => operation?.status ?? AsyncOperationStatus.None;
         public bool IsDone => Status != AsyncOperationStatus.None;
         public Exception OperationException => operation?.exception;
+        public bool IsValid() => operation != null;
 
         public event Action<AsyncOperationHandle<TObject>> Completed
         {
