@@ -37,6 +37,11 @@ public class BaseCardView : MonoBehaviour
         Initalize();
     }
 
+    protected virtual void OnDestroy()
+    {
+        Destroy(_currentMaterial);
+    }
+
     protected virtual void Initalize()
     { 
     }

@@ -33,8 +33,9 @@ public class BaseUpgradeView : GameUpgradeView, IInteractorEnter, IInteractorExi
     /// A card destroyed under the pointer gets no exit callback, so the panel is hidden here
     /// instead.
     /// </summary>
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         if (isShowed)
         {
             InfoPrinter.Instance.UnShowInfo();

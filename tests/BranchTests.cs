@@ -97,10 +97,15 @@ namespace Tests
         }
 
         [Fact]
-        public void Knife_MarksTheChosenCard()
+        public void Knife_MarksTheChosenCardAndTheAttackGoesOn()
         {
             var play = new Play();
-            UseItem(play, Assets.Knife);
+            play.Until(() => play.Started);
+            play.Order(Assets.Knife);
+            play.Until(() => play.CanAttack);
+            play.ClickCard(0);
+            play.Click("TestItem");
+            play.Wait(1);
             var card = play.P1.Cards[1];
 
             play.ClickCard(card);
@@ -108,6 +113,31 @@ namespace Tests
 
             Assert.True(card.IsHasAbillity(CardAbillity.Knifed));
             Assert.NotNull(GameHost.Find(GameHost.PathOf(play.P1.CardsAndVisuals[1].Item2.transform) + "/Knifed"));
+            play.Press("enter");
+            play.Until(() => play.State is PlayerDeffenceState);
+        }
+
+        [Fact]
+        public void AddedCard_IsDefendedWhenAnItemWasUsedAfterIt()
+        {
+            var play = new Play();
+            play.Until(() => play.Started);
+            play.Order(Assets.Knife);
+            play.Until(() => play.CanAttack);
+            var pair = play.P1.Cards.GroupBy(x => x.Value).First(x => x.Count() > 1).ToArray();
+            play.ClickCard(pair[0]);
+            play.Press("enter");
+            play.Until(() => play.CanAddCards);
+
+            play.ClickCard(pair[1]);
+            play.Click("TestItem");
+            play.Wait(1);
+            play.ClickCard(play.P1.Cards.First(x => x != null));
+            play.Until(() => play.CanAddCards);
+            play.Press("enter");
+            play.Until(() => play.State is PlayerDeffenceState || play.State is UseEffectState);
+
+            Assert.IsType<PlayerDeffenceState>(play.State);
         }
 
         [Fact]

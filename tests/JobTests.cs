@@ -78,6 +78,13 @@ namespace Tests
 
             Assert.Equal(0, play.Data.table.CardCount);
             Assert.Equal((6, 6), (play.P1.CardCount, play.P2.CardCount));
+
+            var view = play.P1.CardsAndVisuals[0].Item2;
+            view.gameObject.SetActive(false);
+            view.gameObject.SetActive(true);
+            view.UpdateCard();
+            play.Wait(0.1f);
+            Assert.Equal(Play.SuitSprite(view.Card.Suit), Play.Find<UnityEngine.UI.Image>(GameHost.PathOf(view.transform) + "/Suit").sprite?.name);
         }
 
         [Fact]

@@ -45,6 +45,10 @@ namespace CardGame.States
 
         public override void Enter()
         {
+            // An item state returns here with walkState still AddCard; cards added before it stay
+            // added.
+            if (_data.walkState != WalkState.AddCard)
+                _isAddedCard = false;
             _data.walkState = WalkState.AddCard;
             _data.CallOnStartState(this);
             Debug.Log("PlayerAddCardState");
@@ -61,7 +65,6 @@ namespace CardGame.States
             }
             
             _isSkipTurn = false;
-            _isAddedCard = false;
             _data.CurrentPlayer.OnSkipTurn += OnSkipTurn;
             _data.CurrentPlayer.OnSelectItem += SelectItem;
             _data.CurrentPlayer.OnSelectCard += CardSelected;

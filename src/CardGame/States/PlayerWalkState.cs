@@ -44,6 +44,8 @@ namespace CardGame.States
             // Counts entries so the NPC dialogue key becomes OnWalk1, OnWalk2 and so on.
             _enterCount++;
             _leaveCTS = new CancellationTokenSource();
+            // The last play's delay was cancelled with the previous token if an item was used.
+            _wait = default;
             _data.walkState = WalkState.Attack;
             _data.CallOnStartState(this);
             Debug.Log("PlayerWalkState");

@@ -31,7 +31,8 @@ namespace CardGame.Visual
 
         private void Start()
         {
-            source = gameObject.AddComponent<AudioSource>();
+            if (!TryGetComponent(out source))
+                source = gameObject.AddComponent<AudioSource>();
             source.playOnAwake = false;
         }
 

@@ -126,6 +126,7 @@ namespace CardGame.Cards.World
         {
             this.DescribeOnCard();
             Release();
+            _suitType = SuitType.None;
         }
 
         /// <summary>
@@ -147,8 +148,7 @@ namespace CardGame.Cards.World
 
         private IEnumerator SetSuit(SuitType type)
         {
-            // The same suit skips reloading; the cached value is kept after Release, so a
-            // re-enabled view with the same suit shows no sprite.
+            // The same suit skips reloading; OnDisable forgets the suit with the sprite it releases.
             if (_suitType == type)
                 yield break;
 
