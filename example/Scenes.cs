@@ -160,7 +160,7 @@ namespace Host
             var enemyTable = Build.Object("EnemyTable", position: new Vector3(0, 0, 2)).Add<Animator>();
             var lights = Build.Object("ShaftLights", position: new Vector3(0, 0, 4));
             lights.Add<Scroller>("scrollersData", new[] { Build.Object("Light0", lights), Build.Object("Light1", lights), Build.Object("Light2", lights) },
-                "axis", Vector3.up, "speed", 1f, "distanceBetweenObjects", -2f, "distanceToSwapSqrt", 2f);
+                "axis", Vector3.up, "speed", 1f, "distanceBetweenObjects", 2f, "distanceToSwapSqrt", 2f);
             var itemShowTarget = Build.Object("ItemShowTarget", position: new Vector3(0.6f, 0.5f, 2));
 
             // Installers with their serialized values, and the start.

@@ -38,6 +38,11 @@ public class AnimationController : MonoBehaviour, IDisposable
 
     public void Dispose()
     {
+        _inputSystem.OnW -= TransformW;
+        _inputSystem.OnA -= TransformA;
+        _inputSystem.OnS -= TransformS;
+        _inputSystem.OnD -= TransformD;
+
         _gameController.GameData.OnStartState -= StateStart;
         _gameController.GameData.OnEndState -= StateEnd;
 

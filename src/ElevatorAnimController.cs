@@ -54,7 +54,7 @@ public class ElevatorAnimController : MonoBehaviour
                     isInTransition = false;
                 });
 
-        yield return sequence;
+        yield return sequence.WaitForCompletion();
 
         // Reset after the punch so any leftover offset does not carry into the next floor.
         _camera.localPosition = Vector3.zero;

@@ -84,7 +84,7 @@ public class LoseLogic : MonoBehaviour
 
         // Waits for the taunt fade to finish before counting textDuration; only then does the skip
         // hint fade in.
-        yield return text.DOFade(1, textFadeTime);
+        yield return text.DOFade(1, textFadeTime).WaitForCompletion();
 
         yield return new WaitForSeconds(textDuration);
 

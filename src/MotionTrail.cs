@@ -54,6 +54,15 @@ public class MotionTrail : MonoBehaviour
         StopTrail();
         RecycleAllGhosts();
     }
+
+    /// <summary>
+    /// Ghosts live under the parent, so they go with the element rather than stay behind.
+    /// </summary>
+    private void OnDestroy()
+    {
+        foreach (var ghost in _pool)
+            ghost.Destroy();
+    }
     
     private void OnRectTransformDimensionsChange()
     {
@@ -139,6 +148,16 @@ public class MotionTrail : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A ghost that has faded leaves the trail, so it no longer counts toward its length.
+    /// </summary>
+    internal void RecycleGhost(TrailGhost ghost)
+    {
+        ghost.Deactivate();
+        _activeGhosts.Remove(ghost);
+        _pool.Push(ghost);
+    }
+
     private void RecycleAllGhosts()
     {
         for (int i = 0; i < _activeGhosts.Count; i++)
@@ -189,14 +208,18 @@ class TrailGhost
         {
             // Создаем объект только при первом использовании из пула
             _instance = UnityEngine.Object.Instantiate(prefab.gameObject);
+            // A clone of the element itself would carry this trail and leave ghosts of its own.
+            if (_instance.TryGetComponent(out MotionTrail trail))
+                UnityEngine.Object.Destroy(trail);
         }
         _isAlive = true;
 
         _instance.SetActive(true);
         _transform = _instance.transform;
-        _transform.SetAsFirstSibling();
         // Assigning parent keeps the world transform. The lines below overwrite the local values.
         _transform.parent = parent;
+        // After the parent is set, so new and reused ghosts both draw behind the element.
+        _transform.SetAsFirstSibling();
         _transform.localPosition = localPos;
         // The start scale multiplies the source's own localScale.
         _transform.localScale = (prefab.localScale) * startScale;
@@ -253,7 +276,12 @@ class TrailGhost
                 _transform.localRotation = Quaternion.Slerp(_startRotation, Quaternion.identity, t);
             }
         }
-        Deactivate();
+        _owner.RecycleGhost(this);
+    }
+
+    public void Destroy()
+    {
+        if (_instance != null) UnityEngine.Object.Destroy(_instance);
     }
 
     public void Deactivate()

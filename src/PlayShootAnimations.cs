@@ -134,7 +134,7 @@ public class PlayShootAnimations : AbstractShootAnimator
             }
             else
             {
-                await WaitAnimation("NotShoot", durationToDontShootSelf + durationToEndAnimation, _cts);
+                await WaitAnimation("NotShoot", durationToDontShootEnemy + durationToEndAnimation, _cts);
 
                 return (playerType, false, UniTask.WaitForSeconds(0));
             }

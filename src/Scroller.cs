@@ -36,10 +36,10 @@ public class Scroller : MonoBehaviour
             var index = 0;
             foreach (var objee in objects)
             {
-                // Queue order is layout order: each object sits index * spacing from the front.
-                // For example, with spacing 10, the third object is placed 20 units from the front
+                // Queue order is layout order: each object trails index * spacing behind the front.
+                // For example, with spacing 10, the third object is placed 20 units behind the front
                 // along axis.
-                objee.transform.position = obj.transform.position + distanceBetweenObjects * index * axis;
+                objee.transform.position = obj.transform.position - distanceBetweenObjects * index * axis;
                 index += 1;
             }
 

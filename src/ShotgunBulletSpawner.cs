@@ -48,7 +48,7 @@ public class ShotgunBulletSpawner : MonoBehaviour
         Rigidbody bullet = Instantiate(isBadBullet ? bulletDeath : bulletFree, from.position, from.rotation);
         // Copies the world scale so the spawned shell matches the placeholder's size.
         bullet.transform.localScale = from.lossyScale;
-        bullet.AddForce(leftSpawn.right * force, ForceMode.Impulse);
+        bullet.AddForce(from.right * force, ForceMode.Impulse);
     }
 
     public void StartAnimation()

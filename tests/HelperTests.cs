@@ -50,16 +50,19 @@ namespace Tests
             var element = Build.Object("Mover", Find("HUD"), ui: true);
             element.Add<MotionTrail>("trailLength", 3, "sampleInterval", 0.1f, "ghostPrefab", Assets.TrailGhost);
             var rect = element.GetComponent<RectTransform>();
-            int Ghosts() => EngineLoop.LiveObjects().Count(x => x.name == "TrailGhost(Clone)" && x.activeInHierarchy);
+            var plain = Build.Object("Plain", Find("HUD"), ui: true);
+            plain.Add<MotionTrail>("trailLength", 3, "sampleInterval", 0.1f);
+            int Ghosts(string name) => EngineLoop.LiveObjects().Count(x => x.name.StartsWith(name + "(Clone)") && x.activeInHierarchy);
 
             for (int i = 0; i < 60; i++)
             {
                 rect.anchoredPosition += new Vector2(1, 0);
+                plain.GetComponent<RectTransform>().anchoredPosition += new Vector2(1, 0);
                 play.Wait(1 / 60f);
             }
-            Assert.Equal(3, Ghosts());
+            Assert.Equal((3, 3), (Ghosts("TrailGhost"), Ghosts("Plain")));
             play.Wait(1);
-            Assert.Equal(0, Ghosts());
+            Assert.Equal(0, Ghosts("TrailGhost"));
         }
 
         [Fact]

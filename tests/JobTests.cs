@@ -36,12 +36,20 @@ namespace Tests
             cycle.OnVisitFloor += visited.Add;
             cycle.OnExitFloor += exited.Add;
 
+            var camera = G.GetServise<CamController>();
+
             play.ShootEnemy();
             play.Until(() => play.Scene == "WinScene");
 
             Assert.Equal(Assets.Floors, visited);
             Assert.Equal(new Floor[] { Assets.TutorialFloor, Assets.DialogueFloor }, exited);
             Assert.Empty(play.Errors);
+            play.Press("enter");
+            play.Wait(0.1f);
+            play.Button("Canvas/Play");
+            play.Wait(0.1f);
+            play.Press("w");
+            Assert.Equal(CamState.Base, camera.Pos);
         }
 
         [Fact]

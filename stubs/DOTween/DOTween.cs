@@ -251,6 +251,13 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        /// <summary>For a coroutine to yield: ends when the tween completes or is killed.</summary>
+        public static System.Collections.IEnumerator WaitForCompletion(this Tween t)
+        {
+            while (!t.killed)
+                yield return null;
+        }
+
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t == null || t.killed)
