@@ -23,11 +23,14 @@ namespace Tests
             play.Press("enter");
         }
 
-        private static void UseItem(Play play, Item item)
+        /// <summary>Orders the item and uses it on the attack, after playing the card in the given slot.</summary>
+        private static void UseItem(Play play, Item item, int? playedCard = null)
         {
             play.Until(() => play.Started);
             play.Order(item);
             play.Until(() => play.CanAttack);
+            if (playedCard.HasValue)
+                play.ClickCard(playedCard.Value);
             play.Click("TestItem");
             play.Wait(1);
         }
@@ -100,12 +103,7 @@ namespace Tests
         public void Knife_MarksTheChosenCardAndTheAttackGoesOn()
         {
             var play = new Play();
-            play.Until(() => play.Started);
-            play.Order(Assets.Knife);
-            play.Until(() => play.CanAttack);
-            play.ClickCard(0);
-            play.Click("TestItem");
-            play.Wait(1);
+            UseItem(play, Assets.Knife, playedCard: 0);
             var card = play.P1.Cards[1];
 
             play.ClickCard(card);
@@ -160,12 +158,7 @@ namespace Tests
         public void Lighter_BurnsATableCardWithoutRefill()
         {
             var play = new Play();
-            play.Until(() => play.Started);
-            play.Order(Assets.Lighter);
-            play.Until(() => play.CanAttack);
-            play.ClickCard(0);
-            play.Click("TestItem");
-            play.Wait(1);
+            UseItem(play, Assets.Lighter, playedCard: 0);
 
             play.Click("CardTarget/0");
             play.Until(() => play.CanAttack);
