@@ -63,8 +63,8 @@ public abstract class AbstractShootAnimator : MonoBehaviour
     /// Returns the chosen target, a flag, and a still-running task that callers can await
     /// separately.
     /// </summary>
-    public abstract UniTask<(PlayerType, bool, UniTask)> DoShotWithSelectTarget(BulletType badIsLeft, DeathType deathType);
-    public abstract UniTask<(bool, UniTask)> DoShotInSelf(BulletType badIsLeft, bool isCanDead);
+    public abstract UniTask<(PlayerType, bool, UniTask)> DoShotWithSelectTarget(BulletType badBullet, DeathType deathType);
+    public abstract UniTask<(bool, UniTask)> DoShotInSelf(BulletType badBullet, bool isCanDead);
 
 
     public void OpenShotgun()

@@ -7,19 +7,19 @@ public static class DialogableNPCUtills
     /// <summary>
     /// Does nothing when the object has no IDialogable component.
     /// </summary>
-    public static async UniTask TryDialogueWithNPC(this MonoBehaviour obj, string dialogueIndex, CancellationTokenSource cts)
+    public static async UniTask TryDialogueWithNPC(this MonoBehaviour obj, string dialogueKey, CancellationTokenSource cts)
     {
-        if (obj.TryGetComponent(out IDialogable result))
+        if (obj.TryGetComponent(out IDialogable dialogable))
         {
-            await result.Talk(dialogueIndex, cts);
+            await dialogable.Talk(dialogueKey, cts);
         }
     }
 
-    public static async UniTask TryDialogueWithNPC(this GameObject obj, string dialogueIndex, CancellationTokenSource cts)
+    public static async UniTask TryDialogueWithNPC(this GameObject obj, string dialogueKey, CancellationTokenSource cts)
     {
-        if (obj.TryGetComponent(out IDialogable result))
+        if (obj.TryGetComponent(out IDialogable dialogable))
         {
-            await result.Talk(dialogueIndex, cts);
+            await dialogable.Talk(dialogueKey, cts);
         }
     }
 }

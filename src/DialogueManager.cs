@@ -35,7 +35,7 @@ public class DialogueManager
 
         while(currenttNode != null)
         {
-            await _textPrinter.Print(currenttNode.phraseIndex, cts);
+            await _textPrinter.Print(currenttNode.phrase, cts);
             currenttNode = currenttNode.nextNode;
         }
     }

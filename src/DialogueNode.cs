@@ -1,12 +1,9 @@
 /// <summary>
-/// Singly linked list of lines; phraseIndex holds the text itself.
+/// Singly linked list of lines.
 /// </summary>
 public class DialogueNode
 {
-    /// <summary>
-    /// Holds printed text, not an index.
-    /// </summary>
-    public string phraseIndex;
+    public string phrase;
 
     public DialogueNode nextNode;
 }

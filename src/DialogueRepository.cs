@@ -34,7 +34,7 @@ public sealed class DialogueRepository
                 // A missing key throws and the whole call returns null via the catch.
                 var parsed = _dialogues[characterKey][currentKey];
 
-                currentNode.phraseIndex = parsed.ruText;
+                currentNode.phrase = parsed.ruText;
 
                 currentKey = parsed.nextDialogueKey;
 

@@ -14,9 +14,9 @@ public class EnemyGameTable
     /// <summary>
     /// The same token cancels both open and close waits.
     /// </summary>
-    public EnemyGameTable(Animator animator, float durationOpenClose, CancellationTokenSource token)
+    public EnemyGameTable(Animator animator, float durationOpenClose, CancellationTokenSource cts)
     {
-        _token = token.Token;
+        _token = cts.Token;
         _animator = animator;
         _durationOpenClose = durationOpenClose;
     }

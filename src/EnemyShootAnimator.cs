@@ -134,9 +134,9 @@ public class EnemyShootAnimator : AbstractShootAnimator
 
         for (int i = 0; i < count; i++)
         {
-            Transform obj = target.GetChild(i);
+            Transform child = target.GetChild(i);
 
-            if (obj.gameObject.activeInHierarchy && obj.TryGetComponent(out IItemUseVisualizer visual))
+            if (child.gameObject.activeInHierarchy && child.TryGetComponent(out IItemUseVisualizer visual))
                 visual.UseItem();
         }
     }
@@ -152,10 +152,10 @@ public class EnemyShootAnimator : AbstractShootAnimator
     /// <summary>
     /// Destroy takes effect at the end of the frame, so the children stay readable until then.
     /// </summary>
-    private void DestroyHandedItem(Transform obj)
+    private void DestroyHandedItem(Transform target)
     {
-        for (int i = obj.childCount - 1; i >= 0; i--)
-            Destroy(obj.GetChild(i).gameObject);
+        for (int i = target.childCount - 1; i >= 0; i--)
+            Destroy(target.GetChild(i).gameObject);
     }
 
     /// <summary>

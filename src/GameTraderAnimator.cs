@@ -12,19 +12,19 @@ public class GameTraderAnimator : MonoBehaviour
     [SerializeField] private float timeUnselectCards;
     [SerializeField] private float durationToUnshowTrader;
 
-    public async UniTask<(GameUpgrade, GameUpgradeView)[]> SelectCard(GameUpgrade[] gameUpgrade)
+    public async UniTask<(GameUpgrade, GameUpgradeView)[]> SelectCard(GameUpgrade[] gameUpgrades)
     {
         _animator.SetTrigger("GetUpgrade");
         await UniTask.WaitForSeconds(timeToSpawnCards);
         // The timer starts before the cards are created, so card creation time counts toward the
         // minimum delay.
         var wait = UniTask.WaitForSeconds(timeUnselectCards);
-        (GameUpgrade, GameUpgradeView)[] res = new (GameUpgrade, GameUpgradeView)[gameUpgrade.Length];
-        for (int i = 0; i < gameUpgrade.Length; i++)
+        (GameUpgrade, GameUpgradeView)[] res = new (GameUpgrade, GameUpgradeView)[gameUpgrades.Length];
+        for (int i = 0; i < gameUpgrades.Length; i++)
         {
             // Cards are created one after another, keeping their order the same as the input
             // array.
-            res[i] = (gameUpgrade[i], await gameUpgrade[i].CreateUpgradeCard(_cardTarget, Vector3.zero, Quaternion.identity));
+            res[i] = (gameUpgrades[i], await gameUpgrades[i].CreateUpgradeCard(_cardTarget, Vector3.zero, Quaternion.identity));
         }
         await wait;
         return res;

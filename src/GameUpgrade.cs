@@ -22,14 +22,14 @@ public class GameUpgrade
     {
         // The card is created at world coordinates first; it is then parented and its local
         // transform set so it ends at pos and rotation relative to parent.
-        var upgradeView = await Addressables.InstantiateAsync(_baseUpgradeParams.key, pos+parent.transform.position, rotation*parent.transform.rotation);
-        GameUpgradeView upgViev = upgradeView.GetComponent<GameUpgradeView>();
-        upgViev.transform.parent = parent;
-        upgViev.transform.localPosition = pos;
-        upgViev.transform.localRotation = rotation;
+        var upgradeObject = await Addressables.InstantiateAsync(_baseUpgradeParams.key, pos+parent.transform.position, rotation*parent.transform.rotation);
+        GameUpgradeView upgradeView = upgradeObject.GetComponent<GameUpgradeView>();
+        upgradeView.transform.parent = parent;
+        upgradeView.transform.localPosition = pos;
+        upgradeView.transform.localRotation = rotation;
         // The view gets this upgrade so a selection can be traced back to it.
-        upgViev.LoadGameUpgrade(this);
-        return upgViev;
+        upgradeView.LoadGameUpgrade(this);
+        return upgradeView;
     }
     public virtual void UseUpgrade()
     {

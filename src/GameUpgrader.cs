@@ -12,15 +12,15 @@ public class GameUpgrader
 
     private CancellationTokenSource _cts;
 
-    private GameUpgradesData _gud;
+    private GameUpgradesData _gameUpgradesData;
 
     [Inject]
-    public GameUpgrader(GameUpgradeRepository upgrades, Transform cardTarget,GameUpgradesData gameUpgradesData, CancellationTokenSource cts)
+    public GameUpgrader(GameUpgradeRepository upgradeRepository, Transform cardTarget,GameUpgradesData gameUpgradesData, CancellationTokenSource cts)
     {
         _cts = cts;
-        _gud = gameUpgradesData;
+        _gameUpgradesData = gameUpgradesData;
         _parent = cardTarget;
-        _upgradeRepository = upgrades;
+        _upgradeRepository = upgradeRepository;
     }
 
     private GameUpgrade _selectedUpgrade;
@@ -52,7 +52,7 @@ public class GameUpgrader
 
         // Recorded before the card animation runs, so the upgrade counts as owned even if a later
         // await is cancelled.
-        _gud.LoadUpgrade(_selectedUpgrade);
+        _gameUpgradesData.LoadUpgrade(_selectedUpgrade);
 
         foreach (var upradeAndView in upgradesAndView)
         {

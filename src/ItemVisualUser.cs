@@ -13,9 +13,9 @@ public class ItemVisualUser : MonoBehaviour
 
         for(int i = 0; i < count; i++)
         {
-            var comp = itemParent.GetChild(i);
+            var child = itemParent.GetChild(i);
 
-            if (comp.gameObject.activeInHierarchy && comp.TryGetComponent<IItemUseVisualizer>(out var useVisualizer))
+            if (child.gameObject.activeInHierarchy && child.TryGetComponent<IItemUseVisualizer>(out var useVisualizer))
             {
                 useVisualizer.UseItem();
             }

@@ -40,16 +40,16 @@ public class TutorialFloor : Floor
     public async UniTaskVoid WaitStartGame(GameObject enemy)
     {
         GameController controller = G.GetServise<GameController>();
-        var e = G.GetServise<EnemyAILoader>();
+        var aiLoader = G.GetServise<EnemyAILoader>();
         var player1 = G.GetServise<Player>();
         var player2 = G.GetServise<PlayerEnemy>();
         var anim = GameObject.Instantiate(enemy).GetComponent<Animator>();
-        var animator = anim.GetComponent<AbstractShootAnimator>();
-        Debug.Log(animator);
-        player2.LoadShootAnimator(animator);
+        var shootAnimator = anim.GetComponent<AbstractShootAnimator>();
+        Debug.Log(shootAnimator);
+        player2.LoadShootAnimator(shootAnimator);
         Debug.Log(player2.Animator);
-        e.Create(controller.GameData, player2, anim, G.GetServise<ICheckCardBeatService>(), EnemyAIType.Base);
-        e.Initialize();
+        aiLoader.Create(controller.GameData, player2, anim, G.GetServise<ICheckCardBeatService>(), EnemyAIType.Base);
+        aiLoader.Initialize();
         await UniTask.WaitForSeconds(timeToStartGame);
 
         await DialogableNPCUtills.TryDialogueWithNPC(anim.gameObject, DialogueActions.OnShow, G.GetServise<CancellationTokenSource>());

@@ -92,11 +92,11 @@ public class UseSubstratVisualizer : MonoBehaviour, IItemUseVisualizer
         // scale, then pushed along its forward axis.
         bung.gameObject.SetActive(false);
 
-        var target = Instantiate(bungPhysPrefab, bung.transform.position, bung.transform.rotation);
+        var bungPhys = Instantiate(bungPhysPrefab, bung.transform.position, bung.transform.rotation);
 
-        target.transform.localScale = bung.lossyScale;
+        bungPhys.transform.localScale = bung.lossyScale;
 
-        target.AddForce(target.transform.forward * force, ForceMode.Impulse);
+        bungPhys.AddForce(bungPhys.transform.forward * force, ForceMode.Impulse);
 
         transform.DOShakePosition(shakeDuration,Vector3.forward * shakeForce,10);
 

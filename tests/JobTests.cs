@@ -194,12 +194,12 @@ namespace Tests
         {
             var play = new Play { SkipDialogues = false };
             var cancelled = new CancellationTokenSource();
-            DialogueManager.Instance.StartDialogue(new DialogueNode { phraseIndex = "Стоп" }, cancelled).Forget();
+            DialogueManager.Instance.StartDialogue(new DialogueNode { phrase = "Стоп" }, cancelled).Forget();
             play.Wait(0.05f);
             cancelled.Cancel();
             play.Wait(0.05f);
             Assert.Null(play.Dialogue);
-            DialogueManager.Instance.StartDialogue(new DialogueNode { phraseIndex = "Дальше" }, new CancellationTokenSource()).Forget();
+            DialogueManager.Instance.StartDialogue(new DialogueNode { phrase = "Дальше" }, new CancellationTokenSource()).Forget();
             play.Wait(0.5f);
             Assert.Equal("Дальше", play.Dialogue);
             play.Press("space");

@@ -111,7 +111,7 @@ namespace Tests
 
             var node = Awaiting.Result(repository.GetDialogue("TestNpc", "first"));
 
-            Assert.Equal(("Hello", "Well, then"), (node.phraseIndex, node.nextNode.phraseIndex));
+            Assert.Equal(("Hello", "Well, then"), (node.phrase, node.nextNode.phrase));
             Assert.Null(node.nextNode.nextNode);
             Assert.Null(Awaiting.Result(repository.GetDialogue("TestNpc", "missing")));
         }

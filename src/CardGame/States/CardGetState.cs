@@ -25,10 +25,10 @@ namespace CardGame.States
         GameUpgradesData _gameUpgrades;
 
 
-        IDoWhenGetThreeCardsService _dwgtc;
+        IDoWhenGetThreeCardsService _doWhenGetThreeCardsService;
         public CardGetState(GameData data, IDoWhenGetThreeCardsService doWhenGetThreeCardsService, ICardVisualizer cardVisualizer,GameUpgradesData upgradesData, CardTransformConfig cardConfig, DispancerController dispancerController)
         {
-            _dwgtc = doWhenGetThreeCardsService;
+            _doWhenGetThreeCardsService = doWhenGetThreeCardsService;
             _gameUpgrades = upgradesData;
             _data = data;
             _visualizer = cardVisualizer;
@@ -68,7 +68,7 @@ namespace CardGame.States
 
         private async UniTaskVoid GetItemWhenGetThree()
         {
-            await _dwgtc.DoGetItems(_data.P1);
+            await _doWhenGetThreeCardsService.DoGetItems(_data.P1);
             // Added only after DoGetItems completes, so the move to GetItemsState waits for it.
             _dispancer.OnDispancerClose += DispancerClose;
             _dispancer.SetDispancerOpen(false);

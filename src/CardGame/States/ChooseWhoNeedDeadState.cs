@@ -42,12 +42,12 @@ namespace CardGame.States
         {
             await DialogableNPCUtills.TryDialogueWithNPC(_data.P2.Animator, $"OnChooseKill{_enterCount}", _cts);
             // 0 or 1 with even odds: 0 puts the live shell on the left, 1 on the right.
-            int num = UnityEngine.Random.Range(0, 2);
+            int badSide = UnityEngine.Random.Range(0, 2);
             // Flags combine, so both players, one or neither may die.
             DeathType deathType = (_data.DeffencePlayerCanDie ? DeathType.EnemyCanDie : DeathType.None) |
                                   (_data.CurrentPlayerCanDie ? DeathType.SelfCanDie : DeathType.None);
 
-            (PlayerType playerType, bool isPlayerDie, UniTask waitTask) res = await _pl.Animator.DoShotWithSelectTarget(num == 0 ? BulletType.Left : BulletType.Right, deathType);
+            (PlayerType playerType, bool isPlayerDie, UniTask waitTask) res = await _pl.Animator.DoShotWithSelectTarget(badSide == 0 ? BulletType.Left : BulletType.Right, deathType);
 
             // A defender's death wins the target damage points for the current player; the current
             // player's own death loses them.

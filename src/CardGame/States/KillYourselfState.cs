@@ -14,7 +14,7 @@ namespace CardGame.States
         GameData _data;
         Player _pl;
         CancellationTokenSource _cts;
-        IDialogable _dialogueData;
+        IDialogable _dialogable;
         ISwitchPointService _switchPointService;
         IGetTargetDamageFromChainService _getTargetDamage;
         int _enterCount;
@@ -30,8 +30,8 @@ namespace CardGame.States
         public override void Enter()
         {
             // The component is looked up on the first entry only and then kept.
-            if (_dialogueData == null)
-                _dialogueData = _data.P2.Animator.gameObject.GetComponent<IDialogable>();
+            if (_dialogable == null)
+                _dialogable = _data.P2.Animator.gameObject.GetComponent<IDialogable>();
             _enterCount++;
             _data.CallOnStartState(this);
             _pl = _data.DeffencePlayer;
@@ -44,9 +44,9 @@ namespace CardGame.States
             // OnKillYourself2 and so on.
             await DialogableNPCUtills.TryDialogueWithNPC(_data.P2.Animator, $"OnKillYourself{_enterCount}", _cts);
             UnityEngine.Debug.Log(_data.DeffencePlayerCanDie);
-            int num = UnityEngine.Random.Range(0, 2);
+            int badSide = UnityEngine.Random.Range(0, 2);
 
-            (bool, UniTask) result = await _pl.Animator.DoShotInSelf(num == 0 ? BulletType.Left : BulletType.Right, _data.DeffencePlayerCanDie);
+            (bool, UniTask) result = await _pl.Animator.DoShotInSelf(badSide == 0 ? BulletType.Left : BulletType.Right, _data.DeffencePlayerCanDie);
             int targetValue = _getTargetDamage.GetTargetDamage();
             if (result.Item1)
             {

@@ -33,10 +33,10 @@ namespace CardGame.States
         /// </summary>
         private HashSet<int> _cardsValues = new HashSet<int>();
         
-        public PlayerAddCardState(GameData data, MonitorsController controller, CardTransformConfig ctc, IDoCardsKindomService doCardsKindomService, IUseItemService useItemService, Transform targetPos)
+        public PlayerAddCardState(GameData data, MonitorsController controller, CardTransformConfig config, IDoCardsKindomService doCardsKindomService, IUseItemService useItemService, Transform targetPos)
         {
             _controller = controller;
-            _config = ctc;
+            _config = config;
             _targetPos = targetPos;
             _data = data;
             _itemService = useItemService;

@@ -25,13 +25,13 @@ namespace CardGame.States
         private CardTransformConfig _config;
         private CancellationTokenSource _leaveCTS;
         
-        private IDoCardsKindomService _dcks;
+        private IDoCardsKindomService _cardsKindomService;
         private MonitorsController _controller;
 
-        public PlayerWalkState(GameData data, MonitorsController controller, IDoCardsKindomService dcks, CardTransformConfig config, IUseItemService useItemService, CancellationTokenSource cts, Transform targetPos)
+        public PlayerWalkState(GameData data, MonitorsController controller, IDoCardsKindomService doCardsKindomService, CardTransformConfig config, IUseItemService useItemService, CancellationTokenSource cts, Transform targetPos)
         {
             _controller = controller;
-            _dcks = dcks;
+            _cardsKindomService = doCardsKindomService;
             _cts = cts;
             _targetPos = targetPos;
             _data = data;
@@ -50,19 +50,19 @@ namespace CardGame.States
             _data.CallOnStartState(this);
             Debug.Log("PlayerWalkState");
             
-            var _cardsTableData = _data.table.AllCardsInfo;
+            var cardsTableData = _data.table.AllCardsInfo;
 
             if (_data.turnsCount == 0) // Только для первого хода
             {
-                foreach (var el in _cardsTableData)
+                foreach (var el in cardsTableData)
                 {
                     Debug.Log(el.card);
                 }
-                Debug.Log(_cardsTableData.Count > 0 ? (object)_cardsTableData[0].card.Value : "ПУСТО");
+                Debug.Log(cardsTableData.Count > 0 ? (object)cardsTableData[0].card.Value : "ПУСТО");
             }
             // If the table already holds cards, for example on re-entry after an item, the first
             // card's value becomes the required value.
-            _cardSelectedValue = _cardsTableData.Count == 0 ? (int?)null : _cardsTableData[0].card.Value;
+            _cardSelectedValue = cardsTableData.Count == 0 ? (int?)null : cardsTableData[0].card.Value;
             
             _isSkipTurn = false;
             WalkDialogue().Forget();
@@ -136,7 +136,7 @@ namespace CardGame.States
                 int id = _data.table.LoadCard(cardData.card, cardData.cardWorld);
                 cardData.cardWorld.ResetOwner(_data.table,id);
                 _cardSelectedValue = cardData.card.Value;
-                _dcks.TryCompleteKindom();
+                _cardsKindomService.TryCompleteKindom();
                 // Each play replaces _wait, so only the latest collectDuration delay is awaited.
                 _wait = UniTask.WaitForSeconds(_config.collectDuration, cancellationToken:_leaveCTS.Token);
             }

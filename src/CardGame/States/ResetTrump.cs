@@ -50,7 +50,7 @@ namespace CardGame.States
             // Only a human player sees the prompt; the enemy chooses at once through its event.
             if (!(currentPlayer is PlayerEnemy))
             {
-                await DialogueManager.Instance.StartDialogue(new DialogueNode() { phraseIndex = "Выбирай нужную масть" }, _cts);
+                await DialogueManager.Instance.StartDialogue(new DialogueNode() { phrase = "Выбирай нужную масть" }, _cts);
             }
             // The subscription is made only after the dialogue, so a click during the prompt is
             // ignored.

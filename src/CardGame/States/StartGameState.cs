@@ -17,13 +17,13 @@ namespace CardGame.States
         private GameData _data;
         private CancellationTokenSource _cts;
         private bool _isStarted;
-        private DoorCloserAnimatior _dca;
+        private DoorCloserAnimatior _doorCloserAnimatior;
         private MonitorsController _controller;
 
-        public StartGameState(GameData data, MonitorsController  controller,DoorCloserAnimatior dca, CancellationTokenSource cts, float animationTime)
+        public StartGameState(GameData data, MonitorsController  controller,DoorCloserAnimatior doorCloserAnimatior, CancellationTokenSource cts, float animationTime)
         {
             _controller = controller;
-            _dca = dca;
+            _doorCloserAnimatior = doorCloserAnimatior;
             _data = data;
             _cts = cts;
             _animationTime = animationTime;
@@ -56,9 +56,9 @@ namespace CardGame.States
         {
             // The door task starts before the dialogue and is awaited after it, so both run at the
             // same time.
-            var func = _dca.SetClosed(_data.CurrentPoints, _data.GoalPoints - _data.CurrentPoints);
+            var setClosedTask = _doorCloserAnimatior.SetClosed(_data.CurrentPoints, _data.GoalPoints - _data.CurrentPoints);
             await DialogableNPCUtills.TryDialogueWithNPC(_data.P2.Animator, $"OnStart", _cts);
-            await func;
+            await setClosedTask;
             fsm.SetState<StartRoundState>();
         }
 
