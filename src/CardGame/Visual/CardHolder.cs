@@ -21,7 +21,7 @@ namespace CardGame.Visual
         public HolderType type = HolderType.Line;
 
         private float lastRadius = 0;
-        private float lastOffset = 0;
+        private float lastOffsetAngle = 0;
         private Vector3 lastLineOffset = Vector3.zero;
         private HolderType lastType = HolderType.Line;
         private Vector3 lastBetween = Vector3.zero;
@@ -51,9 +51,9 @@ namespace CardGame.Visual
                 }
             }
 
-            if (radius != lastRadius || lastOffset != offsetAngle || type != lastType || lastLineOffset != offset)
+            if (radius != lastRadius || lastOffsetAngle != offsetAngle || type != lastType || lastLineOffset != offset)
             {
-                lastOffset = offsetAngle;
+                lastOffsetAngle = offsetAngle;
                 lastRadius = radius;
                 lastLineOffset = offset;
                 lastType = type;
@@ -127,7 +127,7 @@ namespace CardGame.Visual
                     localPosition *= radius;
                 }
 
-                localPosition += Vector3.up * (float)heightNumber * betweenCardsOffset.y;
+                localPosition += Vector3.up * heightNumber * betweenCardsOffset.y;
                 child.DOLocalMove(localPosition, config.betweenDuration);
             }
         }
@@ -138,10 +138,10 @@ namespace CardGame.Visual
             float angle = offsetAngle * Mathf.Deg2Rad;
             // The start angle centres the fan. For example, with 15° and 4 cards it starts at
             // -22.5° and steps to -7.5°, 7.5° and 22.5°; with 3 cards it starts at -15°.
-            float offsetRotation = -(count % 2 == 0 ? angle * (float)(count - 1) / 2f : angle * (float)(count / 2));
+            float offsetRotation = -(count % 2 == 0 ? angle * (count - 1) / 2f : angle * (count / 2));
             int middle = count - 1;
             Vector3 currendPos = Vector3.forward * radius;
-            Vector3 right = Vector3.zero;
+            Vector3 position = Vector3.zero;
 
             for (int i = 0; i < count; i++)
             {
@@ -150,18 +150,18 @@ namespace CardGame.Visual
 
                 // Rotates the forward vector around the y axis by offsetRotation, within the xz
                 // plane.
-                right.x = currendPos.x * Mathf.Cos(offsetRotation) - currendPos.z * Mathf.Sin(offsetRotation);
-                right.y = 0;
-                right.z = currendPos.x * Mathf.Sin(offsetRotation) + currendPos.z * Mathf.Cos(offsetRotation);
-                Quaternion quaternion = Quaternion.LookRotation(Vector3.up, right);
+                position.x = currendPos.x * Mathf.Cos(offsetRotation) - currendPos.z * Mathf.Sin(offsetRotation);
+                position.y = 0;
+                position.z = currendPos.x * Mathf.Sin(offsetRotation) + currendPos.z * Mathf.Cos(offsetRotation);
+                Quaternion quaternion = Quaternion.LookRotation(Vector3.up, position);
 
-                right.y = heightNumber * betweenCardsOffset.y;
+                position.y = heightNumber * betweenCardsOffset.y;
 
                 offsetRotation += angle;
 
                 // Running tweens are killed so that a new layout does not fight an unfinished one.
                 child.DOKill();
-                child.DOLocalMove(right, config.collectDuration);
+                child.DOLocalMove(position, config.collectDuration);
                 child.DOLocalRotateQuaternion(quaternion, config.collectDuration);
             }
         }
@@ -176,16 +176,16 @@ namespace CardGame.Visual
             // -1*offset.
             if (count % 2 == 0)
             {
-                startPosition -= offset * (float)(count - 1) / 2f;
+                startPosition -= offset * (count - 1) / 2f;
             }
             else
             {
-                startPosition -= offset * (float)(count / 2);
+                startPosition -= offset * (count / 2);
             }
 
             for (int i = 0; i < count; i++)
             {
-                movePositions[i] = startPosition + offset * (float)i;
+                movePositions[i] = startPosition + offset * i;
             }
 
             for (int i = 0; i < count; i++)
