@@ -30,11 +30,10 @@ public class GameFloor : Floor
         
         // The enemy instance must exist before anything below, since its components carry the
         // dialogue key and the shoot animator.
-        GameObject enemy = await Addressables.InstantiateAsync(enemyKey);
-        _enemy = enemy;
+        _enemy = await Addressables.InstantiateAsync(enemyKey);
         
         GameController controller = G.GetServise<GameController>();
-        var e = G.GetServise<EnemyAILoader>();
+        var aiLoader = G.GetServise<EnemyAILoader>();
         var player1 = G.GetServise<Player>();
         var player2 = G.GetServise<PlayerEnemy>();
         var anim = _enemy.GetComponent<Animator>();
@@ -42,13 +41,13 @@ public class GameFloor : Floor
         // floor's lines.
         anim.GetComponent<DialogueData>().DialogueKey = dialogueKey;
 
-        var animator = anim.GetComponent<AbstractShootAnimator>();
-        Debug.Log(animator);
+        var shootAnimator = anim.GetComponent<AbstractShootAnimator>();
+        Debug.Log(shootAnimator);
         // The enemy player gets its shoot animator before the AI is created around it.
-        player2.LoadShootAnimator(animator);
+        player2.LoadShootAnimator(shootAnimator);
         Debug.Log(player2.Animator);
-        e.Create(controller.GameData, player2, anim, G.GetServise<ICheckCardBeatService>(), enemyType);
-        e.Initialize();
+        aiLoader.Create(controller.GameData, player2, anim, G.GetServise<ICheckCardBeatService>(), enemyType);
+        aiLoader.Initialize();
         
         // Delay before the opening dialogue; the match only starts after both the wait and the
         // dialogue finish.

@@ -23,8 +23,7 @@ public class GameUpdateFloor : Floor
 
     public async UniTaskVoid WaitStartGame()
     {
-        GameObject enemy = await Addressables.InstantiateAsync(enemyKey);
-        _enemy = enemy;
+        _enemy = await Addressables.InstantiateAsync(enemyKey);
         var anim = _enemy.GetComponent<GameTraderAnimator>();
         anim.GetComponent<DialogueData>().DialogueKey = dialogueKey;
 

@@ -128,13 +128,12 @@ public class MotionTrail : MonoBehaviour
         Vector3 localPos = targetParent != null ? targetParent.InverseTransformPoint(worldPos) : worldPos;
 
         int index = _activeGhosts.Count;
-        float targetAlpha = baseAlpha;
         // index is the count before this ghost is added, so later ghosts start smaller and more
         // turned. With scaleFactor 0.9 and index 3, scale is 0.729 and rotation is 15 degrees.
-        float targetScale = enableScaleFading ? Mathf.Pow(scaleFactor, index) : 1f;
+        float startScale = enableScaleFading ? Mathf.Pow(scaleFactor, index) : 1f;
         float startRot = enableRotationFading ? index * 5f : 0f;
 
-        ghost.Activate(sourcePrefab, targetParent, localPos, targetAlpha, targetScale, startRot);
+        ghost.Activate(sourcePrefab, targetParent, localPos, baseAlpha, startScale, startRot);
         _activeGhosts.Add(ghost);
 
         // Поддерживаем лимит длины следа

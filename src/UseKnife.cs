@@ -39,8 +39,6 @@ public class UseKnife : IItemUseStrategy
 
     public void SelectCardPlayer(PlayShootAnimations animations, CardView card, ItemVisual item)
     {
-        var parentRotation = item.transform.localRotation;
-
         animations.ShotAnimator.SetTrigger(_itemCall);
 
         var sequence = DOTween.Sequence();
@@ -122,8 +120,6 @@ public class UseKnife : IItemUseStrategy
     /// </summary>
     public void SelectCardEnemy(EnemyShootAnimator animations, CardView card, ItemVisual item)
     {
-        var parentRotation = item.transform.localRotation;
-
         var sequence = DOTween.Sequence();
 
         var scale = card.transform.localScale;

@@ -76,8 +76,6 @@ public class UsePocketFire : IItemUseStrategy
     /// </summary>
     public void SelectCardEnemy(EnemyShootAnimator animations, CardView card, ItemVisual item)
     {
-        var parentRotation = item.transform.localRotation;
-
         var sequence = DOTween.Sequence();
 
         var scale = card.transform.localScale;

@@ -8,13 +8,12 @@ using DG.Tweening;
 /// </summary>
 public class UseSubstrat : IItemUseStrategy
 {
-    private static readonly int _useKnife = Animator.StringToHash("GetSubstrat");
+    private static readonly int _useSubstrat = Animator.StringToHash("GetSubstrat");
     private static readonly int _itemCall = Animator.StringToHash("ItemCall");
 
     public void UseItemPlayer(PlayShootAnimations animations, ItemVisual item)
     {
-        // The field name is reused from the knife but holds the "GetSubstrat" trigger.
-        animations.ShotAnimator.SetTrigger(_useKnife);
+        animations.ShotAnimator.SetTrigger(_useSubstrat);
 
         item.transform.parent = animations.ItemTarget;
 
@@ -33,8 +32,6 @@ public class UseSubstrat : IItemUseStrategy
     public void SelectCardPlayer(PlayShootAnimations animations, CardView card, ItemVisual item)
     {
         animations.ShotAnimator.SetTrigger(_itemCall);
-
-        var parentRotation = item.transform.localRotation;
 
         var sequence = DOTween.Sequence();
 
@@ -88,7 +85,7 @@ public class UseSubstrat : IItemUseStrategy
 
     public void UseItemEnemy(EnemyShootAnimator animations, ItemVisual item)
     {
-        animations.ShotAnimator.SetTrigger(_useKnife);
+        animations.ShotAnimator.SetTrigger(_useSubstrat);
 
         DOTween.Sequence()
             .AppendInterval(1f)
@@ -103,8 +100,6 @@ public class UseSubstrat : IItemUseStrategy
 
     public void SelectCardEnemy(EnemyShootAnimator animations, CardView card, ItemVisual item)
     {
-        var parentRotation = item.transform.localRotation;
-
         var sequence = DOTween.Sequence();
 
         var scale = card.transform.localScale;

@@ -138,7 +138,6 @@ namespace CardGame.Core
         public void ResetCard(int id, ICard newCard)
         {
             CardTableData cardData = data[id];
-            cardData = data[id];
             cardData.card = newCard;
             data [id] = cardData;
 

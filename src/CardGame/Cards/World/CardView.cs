@@ -182,8 +182,6 @@ namespace CardGame.Cards.World
 
         public void UpdateAbillities(CardAbillity abillity)
         {
-            var card = cardData.Card;
-
             knifedEffect.gameObject.SetActive(abillity.HasFlag(CardAbillity.Knifed));
             substratedEffect.gameObject.SetActive(abillity.HasFlag(CardAbillity.Substrated));
         }
